@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace submit
+{
+    /// <summary>
+    /// デバッグウインドウ.
+    /// </summary>
+    public class DebugWindow : MonoBehaviour
+    {
+    }
+}
