@@ -67,7 +67,7 @@ public class EnemySpawnInfo : MonoBehaviour
 
         // A sphere marks enemies with no ability and a cube marks those with one. Both are sized
         // by Size.
-        if (this.SpawnParams.Ability == EnemyBase.AbilityType.NONE) {
+        if (this.SpawnParams.Ability == EnemyBase.AbilityType.ENEMY) {
             Gizmos.DrawWireSphere(this.transform.position, 0.5f * this.SpawnParams.Size);
         } else {
             Gizmos.DrawWireCube(this.transform.position, Vector3.one * this.SpawnParams.Size);

@@ -90,7 +90,7 @@ namespace callevan
 		public void makeGameSceneObjects()
 		{
 			//マネージャー
-			GameObject playerMonitor = this.makeGameObject( ResourcePath.PREFAB + "/Players/PlayerMonitor", this.SceneObjects );
+			GameObject playerMonitor = makeGameObject( ResourcePath.PREFAB + "/Players/PlayerMonitor", this.SceneObjects );
 
 			
 			//ステージ作成
@@ -98,11 +98,11 @@ namespace callevan
 		}
 		private void makeGameSceneSingltonObjects()
 		{
-			this.makeGameObject( ResourcePath.PREFAB + "/Managers/EnemyManager", this.gameObject );
-			this.makeGameObject( ResourcePath.PREFAB + "/Managers/BubbleManager", this.gameObject );
-			this.makeGameObject( ResourcePath.PREFAB + "/Managers/CollisionManager", this.gameObject );
-			this.makeGameObject( ResourcePath.PREFAB + "/Managers/StageManager", this.gameObject );
-			this.makeGameObject( ResourcePath.PREFAB + "/Characters/Map", this.gameObject );
+			makeGameObject( ResourcePath.PREFAB + "/Managers/EnemyManager", this.gameObject );
+			makeGameObject( ResourcePath.PREFAB + "/Managers/BubbleManager", this.gameObject );
+			makeGameObject( ResourcePath.PREFAB + "/Managers/CollisionManager", this.gameObject );
+			makeGameObject( ResourcePath.PREFAB + "/Managers/StageManager", this.gameObject );
+			makeGameObject( ResourcePath.PREFAB + "/Characters/Map", this.gameObject );
 		}
 		public void destroySingltonChildren()
 		{

@@ -10,6 +10,7 @@ namespace callevan
     	private const int CURRENT_FRAME_IDX = 0;	// 現在のフレーム情報
 		private const int MAX_TOUCH_NUM = 1;		// 最大マルチタッチ数
 		private const int MAX_FRAME_NUM = 10;		// メモリを使う最大フレーム数 ※フリック値計算に使用
+		public static bool sIsSmartPhone = true;	// スマートフォン実行か (指番号の選択に使用)
 
 		private string mDebuLog;
 

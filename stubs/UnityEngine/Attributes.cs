@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine's attributes and the small types the scripts only name.
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
+	[AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public class RequireComponent : Attribute
+	{
+		public Type type;
+		public RequireComponent(Type requiredComponent) { type = requiredComponent; }
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public struct Scene { public string name; }
+}
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	[Serializable]
+	public class UnityEvent
+	{
+		[NonSerialized] UnityAction mListeners;
+		public void AddListener(UnityAction call) { mListeners += call; }
+		public void RemoveListener(UnityAction call) { mListeners -= call; }
+		public void Invoke() { mListeners?.Invoke(); }
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public class PointerEventData
+	{
+		public Vector2 position;
+	}
+
+	public interface IPointerClickHandler
+	{
+		void OnPointerClick(PointerEventData eventData);
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public class Image : Behaviour
+	{
+		public Color color = Color.white;
+		public Sprite sprite;
+	}
+}

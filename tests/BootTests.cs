@@ -1,0 +1,18 @@
+using UnityEngine;
+using Xunit;
+
+public class BootTests : GameRun
+{
+	[Fact]
+	public void BootShowsBothLogosThenTheTitleAndCountsTheLaunch()
+	{
+		Boot();
+		Run("wait 30");
+		Assert.NotNull(Find<submit.LogoManager>());
+		Run("wait 200");
+		Assert.Null(Find<submit.LogoManager>());
+		Assert.Equal("submit_Launchar_tate", Application.loadedLevelName);
+		Assert.Contains("[TITLE_START]", GameHost.Show());
+		Assert.Equal(1, PlayerPrefs.GetInt("submit_launch_key_count"));
+	}
+}
