@@ -143,12 +143,6 @@ namespace callevan
 				//ポーズボタン抑止の為、ここでは解除しない
 			}
 
-
-			var envManager = GameObject.FindObjectOfType<SoundEnvInterface>();
-			if(envManager)
-			{
-				envManager.OnApplicationPauseAdd( pauseStatus );
-			}
 		}
 	
 	}

@@ -10,7 +10,7 @@ namespace submit
 		public static void OpenPopupWindow(string title, string message, string yes, string late, string never)
 		{
 			sResult = RESULT.NONE;
-			System.Console.WriteLine("Dialog [" + title + "] " + message + " (" + yes + " / " + late + " / " + never + ")");
+			System.Console.WriteLine(("Dialog [" + title + "] " + message + " (" + yes + " / " + late + " / " + never + ")").Replace("\n", " "));
 		}
 
 		public static RESULT getResult() { return sResult; }

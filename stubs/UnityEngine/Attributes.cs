@@ -25,15 +25,22 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
+	/// <summary>A listener set in the data: a method of the target object's behaviours, by name.</summary>
+	[Serializable]
+	public class PersistentCall
+	{
+		public GameObject target;
+		public string method;
+	}
 
 	[Serializable]
 	public class UnityEvent
 	{
-		[NonSerialized] UnityAction mListeners;
-		public void AddListener(UnityAction call) { mListeners += call; }
-		public void RemoveListener(UnityAction call) { mListeners -= call; }
-		public void Invoke() { mListeners?.Invoke(); }
+		public PersistentCall[] calls = new PersistentCall[0];
+		public void Invoke()
+		{
+			foreach (PersistentCall call in calls) { if (call.target != null) { call.target.SendMessage(call.method); } }
+		}
 	}
 }
 
