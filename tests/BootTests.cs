@@ -1,3 +1,4 @@
+using callevan;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,15 @@ public class BootTests : GameRun
 		Run("wait 200");
 		Assert.Null(Find<submit.LogoManager>());
 		Assert.Equal("submit_Launchar_tate", Application.loadedLevelName);
-		Assert.Contains("[TITLE_START]", GameHost.Show());
+		Assert.NotNull(Find<TitleTitleScene>());
 		Assert.Equal(1, PlayerPrefs.GetInt("submit_launch_key_count"));
+	}
+
+	[Fact]
+	public void HoldingAFingerDownSkipsTheLogos()
+	{
+		Boot();
+		Run("down 320 480\nwait 60");
+		Assert.Equal("submit_Launchar_tate", Application.loadedLevelName);
 	}
 }

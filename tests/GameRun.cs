@@ -1,7 +1,8 @@
-// Test helpers: boots the game as the launcher does, with a fresh prefs file, and drives it with the launcher's commands.
+// Test helpers: boot the game as the launcher does, with a fresh prefs file, and play it through the launcher's commands.
 using System;
 using System.IO;
 using System.Linq;
+using callevan;
 using UnityEngine;
 using Xunit;
 
@@ -24,9 +25,26 @@ public abstract class GameRun : IDisposable
 		Console.SetOut(mConsole);
 		EngineHost.Reset();
 		File.Delete(PrefsFile);
+		Assert.DoesNotContain("Exception in", Log.ToString());
 	}
 
+	/// <summary>Saved data the next boot starts with.</summary>
+	protected void Saved(string json) { File.WriteAllText(PrefsFile, json); }
+
 	protected void Boot(RuntimePlatform platform = RuntimePlatform.Android) { GameHost.Boot(platform, PrefsFile); }
+
+	protected void ToTitle(RuntimePlatform platform = RuntimePlatform.Android)
+	{
+		Boot(platform);
+		Run("wait 230");
+	}
+
+	/// <summary>Quits (the data is saved) and launches again.</summary>
+	protected void Relaunch()
+	{
+		EngineHost.Quit();
+		ToTitle();
+	}
 
 	/// <summary>Runs launcher commands, one per line.</summary>
 	protected void Run(string commands)
@@ -34,5 +52,75 @@ public abstract class GameRun : IDisposable
 		foreach (string line in commands.Split('\n')) { GameHost.Execute(line.Trim()); }
 	}
 
+	/// <summary>Runs frames until the condition holds (at most the given number).</summary>
+	protected void WaitFor(Func<bool> condition, int frames = 3000)
+	{
+		for (int i = 0; i < frames && !condition(); i++) { EngineHost.Frame(); }
+		Assert.True(condition(), "still waiting after " + frames + " frames");
+	}
+
 	protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	protected static Vector3 ScreenOf(Component c) { return Camera.main.WorldToScreenPoint(c.transform.position); }
+
+	protected void Tap(Component c, int frames = 5)
+	{
+		Vector3 s = ScreenOf(c);
+		Run(string.Format("tap {0:0} {1:0}\nwait {2}", s.x, s.y, frames));
+	}
+
+	protected void Press(TitleButtons.TitleButtonType type, int frames = 5)
+	{
+		TitleButtons button = UnityEngine.Object.FindObjectsOfType<TitleButtons>().FirstOrDefault(b => b.ButtonType == type);
+		Assert.True(button != null, type + " is not on screen");
+		Tap(button, frames);
+	}
+
+	protected static StateBase.StateType State { get { return Find<GameScene>().stateType; } }
+	protected static Soap Soap { get { return Find<GameScene>().soap; } }
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+	/// <summary>The text of the object whose path ends with the given names.</summary>
+	protected static string Text(string path)
+	{
+		return UnityEngine.Object.FindObjectsOfType<TextMesh>().First(t => PathOf(t.transform).EndsWith("/" + path)).text;
+	}
+
+	/// <summary>From the title through stage select into the battle of the given stage (opened in the saved data).</summary>
+	protected void ToBattle(int stage = 1)
+	{
+		if (stage > 1) { Saved("{\"callevan::opened_stage\": " + stage + ", \"callevan::last_stage\": " + stage + "}"); }
+		ToTitle();
+		Press(TitleButtons.TitleButtonType.TITLE_START);
+		Press(TitleButtons.TitleButtonType.STAGE_SELECT_START, 150);
+	}
+
+	/// <summary>Rubs the soap so that a bubble is blown at screen x (inside the soap).</summary>
+	protected void Rub(int x) { Run(string.Format("down {0} 96\nmove {1} 96\nup", x < 360 ? x + 48 : x - 48, x)); }
+
+	/// <summary>Takes hold of the bubble blown at screen x and flicks it toward a screen point.</summary>
+	protected void Flick(int x, float toX, float toY)
+	{
+		Vector2 d = new Vector2(toX - x, toY - 96).normalized * 60;
+		if (d.y < 20) { d.y = 20; }
+		Run(string.Format("down {0} 140\nmove {1:0} {2:0}\nmove {3:0} {4:0}\nmove {5:0} {6:0}\nup", x, x + d.x, 140 + d.y, x + 2 * d.x, 140 + 2 * d.y, x + 3 * d.x, 140 + 3 * d.y));
+	}
+
+	/// <summary>Blows a bubble and flicks it at whatever is lowest on the field, until the state leaves the battle.</summary>
+	protected void Fight(int rounds = 300)
+	{
+		for (int i = 0; i < rounds && (State == StateBase.StateType.BATTLE || State == StateBase.StateType.WARNING || State == StateBase.StateType.BOSS_BATTLE); i++)
+		{
+			Component target = UnityEngine.Object.FindObjectsOfType<EnemyBase>().Where(e => !e.isObstacle() && e.GetComponent<Collider2D>().enabled).Cast<Component>()
+				.Concat(UnityEngine.Object.FindObjectsOfType<Boss>().Where(b => b.isUsual())).OrderBy(c => c.transform.position.y).FirstOrDefault();
+			if (target != null)
+			{
+				Vector3 s = ScreenOf(target);
+				int x = Mathf.Clamp((int)s.x, 230, 410);
+				Rub(x);
+				Flick(x, s.x, s.y);
+			}
+			Run("wait 20");
+		}
+	}
 }

@@ -48,11 +48,13 @@ namespace UnityEngine
 
 	public class Rigidbody2D : Component
 	{
-		public Vector2 velocity;
+		[NonSerialized] Vector2 mVelocity;
 		public float angularVelocity;
 		public bool isKinematic;
 		public float gravityScale = 1f;
 		[NonSerialized] bool mSleeping;
+		/// <summary>A new velocity wakes a sleeping body.</summary>
+		public Vector2 velocity { get { return mVelocity; } set { mVelocity = value; mSleeping = false; } }
 		public bool IsSleeping() { return mSleeping; }
 		public void Sleep() { mSleeping = true; }
 		public void WakeUp() { mSleeping = false; }
