@@ -96,15 +96,16 @@ public abstract class GameRun : IDisposable
 	}
 
 	/// <summary>Rubs the soap so that a bubble is blown at screen x (inside the soap).</summary>
-	protected void Rub(int x) { Run(string.Format("down {0} 96\nmove {1} 96\nup", x < 360 ? x + 48 : x - 48, x)); }
+	protected void Rub(int x) { Run(string.Format("down {0} 96\nmove {1} 96\nup", x < 360 ? x + 60 : x - 60, x)); }
 
-	/// <summary>Takes hold of the bubble blown at screen x and flicks it toward a screen point.</summary>
-	protected void Flick(int x, float toX, float toY)
+	/// <summary>Takes hold of the bubble at a screen point (above the soap for one just blown) and flicks it toward another.</summary>
+	protected void Flick(float x, float y, float toX, float toY)
 	{
-		Vector2 d = new Vector2(toX - x, toY - 96).normalized * 60;
-		if (d.y < 20) { d.y = 20; }
-		Run(string.Format("down {0} 140\nmove {1:0} {2:0}\nmove {3:0} {4:0}\nmove {5:0} {6:0}\nup", x, x + d.x, 140 + d.y, x + 2 * d.x, 140 + 2 * d.y, x + 3 * d.x, 140 + 3 * d.y));
+		Vector2 d = new Vector2(toX - x, toY - y).normalized * 60;
+		Run(string.Format("down {0:0} {1:0}\nmove {2:0} {3:0}\nmove {4:0} {5:0}\nmove {6:0} {7:0}\nup", x, y, x + d.x, y + d.y, x + 2 * d.x, y + 2 * d.y, x + 3 * d.x, y + 3 * d.y));
 	}
+
+	protected void Flick(int x, float toX, float toY) { Flick(x, 140, toX, Mathf.Max(toY, 200)); }
 
 	/// <summary>Blows a bubble and flicks it at whatever is lowest on the field, until the state leaves the battle.</summary>
 	protected void Fight(int rounds = 300)
@@ -113,7 +114,10 @@ public abstract class GameRun : IDisposable
 		{
 			Component target = UnityEngine.Object.FindObjectsOfType<EnemyBase>().Where(e => !e.isObstacle() && e.GetComponent<Collider2D>().enabled).Cast<Component>()
 				.Concat(UnityEngine.Object.FindObjectsOfType<Boss>().Where(b => b.isUsual())).OrderBy(c => c.transform.position.y).FirstOrDefault();
-			if (target != null)
+			Bubble idle = BubbleManager.Instance.bubbleLists.Cast<Bubble>()
+				.Where(b => b.GetComponent<Rigidbody2D>().velocity.magnitude < 0.5f && ScreenOf(b).y > 140).FirstOrDefault();
+			if (target != null && idle != null) { Flick(ScreenOf(idle).x, ScreenOf(idle).y, ScreenOf(target).x, ScreenOf(target).y); }
+			else if (target != null)
 			{
 				Vector3 s = ScreenOf(target);
 				int x = Mathf.Clamp((int)s.x, 230, 410);
