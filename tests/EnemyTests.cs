@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.Linq;
+using callevan;
+using UnityEngine;
+using Xunit;
+using S = callevan.StateBase.StateType;
+
+public class EnemyTests : GameRun
+{
+	Waves Spawn(string wave, float lifeTime = 0)
+	{
+		var info = new Waves.InitInfo { WavesList = new List<StageSettings.Waves> { new StageSettings.Waves { WavesList = {
+			new StageSettings.Wave { GenericTime = lifeTime, WaveObject = Resources.Load<GameObject>("callevan/Prefabs/Waves/" + wave) } } } } };
+		return StageManager.Instance.makeWaves(StageManager.Instance.gameObject, info);
+	}
+
+	[Fact]
+	public void EachMovementPatternMovesItsOwnWay()
+	{
+		ToBattle();
+		foreach (string wave in new[] { "Stage02/Guardian2", "Stage03/Sway2", "Stage04/Circle", "Stage05/Split" }) { Spawn(wave); }
+		Run("wait 150");
+		var start = UnityEngine.Object.FindObjectsOfType<EnemyBase>().ToDictionary(e => e, e => e.transform.position);
+		EnemyMoveSplit split = Find<EnemyMoveSplit>();
+		Run("wait 30");
+		EnemyGuardian guardian = Find<EnemyGuardian>();
+		Assert.Equal(start[guardian].x, guardian.transform.position.x);
+		Assert.InRange(guardian.transform.position.y, 2.4f, 3f);
+		EnemyMoveSway sway = Find<EnemyMoveSway>();
+		Assert.NotEqual(start[sway].x, sway.transform.position.x);
+		Assert.True(sway.transform.position.y < start[sway].y);
+		EnemyMoveCircle circle = Find<EnemyMoveCircle>();
+		Assert.NotEqual(start[circle].x, circle.transform.position.x);
+		Assert.True(split.transform.position.y < start[split].y);
+		Run("wait 60");
+		Assert.True(split == null);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<EnemyMoveSplit>().Length);
+	}
+
+	[Fact]
+	public void ABreakObstaclePopsBubblesAndAReflectionObstacleBouncesThem()
+	{
+		ToBattle();
+		Spawn("Obstacle/BreakGuardian", 30);
+		Spawn("Obstacle/ReflectionGuardian", 30);
+		Run("wait 150");
+		EnemyBase breaker = UnityEngine.Object.FindObjectsOfType<EnemyBase>().Single(e => e.getAbility() == EnemyBase.AbilityType.BREAK);
+		EnemyBase reflector = UnityEngine.Object.FindObjectsOfType<EnemyBase>().Single(e => e.getAbility() == EnemyBase.AbilityType.REFLECTION);
+		Assert.False(breaker.addDamage(1));
+		Rub(240);
+		Bubble bubble = (Bubble)BubbleManager.Instance.bubbleLists[0];
+		Flick(240, ScreenOf(breaker).x, ScreenOf(breaker).y);
+		WaitFor(() => bubble == null, 60);
+		Assert.Equal("0", Text("scoreNum"));
+		Rub(400);
+		bubble = (Bubble)BubbleManager.Instance.bubbleLists[0];
+		Flick(400, ScreenOf(reflector).x, ScreenOf(reflector).y);
+		WaitFor(() => bubble.GetComponent<Rigidbody2D>().velocity.y < 0, 60);
+		Assert.True(bubble != null);
+		Assert.True(Sound.Controller.IsPlaying("fx_water_bubble_my_b_01"));
+	}
+
+	[Fact]
+	public void TheBossComesWithItsGaugeMovesAlongItsPointsAndSendsItsWaves()
+	{
+		ToBattle(2);
+		WaitFor(() => { EnemyManager.Instance.killAllEnemy(); return State == S.BOSS_BATTLE; });
+		BossMovePoints boss = Find<BossMovePoints>();
+		WaitFor(() => boss.isUsual());
+		Assert.Equal("30", Text("EnemyLife0/LifeText"));
+		Vector3 at = boss.transform.position;
+		Run("wait 60");
+		Assert.True(boss.transform.position.x > at.x);
+		WaitFor(() => EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().Any(e => e.getBossObject() == boss.gameObject), 300);
+		Assert.Equal(10, EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().First(e => e.getBossObject() == boss.gameObject).score);
+		boss.addDamage(30);
+		WaitFor(() => State == S.GAMECLEAR, 10);
+		Assert.Equal(3, SaveDataManager.getData(":opened_stage", 1));
+	}
+
+	[Fact]
+	public void ThreeBossesShareTheGaugeAnchors()
+	{
+		ToBattle(7);
+		WaitFor(() => { EnemyManager.Instance.killAllEnemy(); return State == S.WARNING; });
+		Run("wait 2");
+		MainGameGui gui = Find<MainGameGui>();
+		Vector3 center = gui.transform.Find("EnemyLifeAnchors/AnchorCenterForThreeBosses").position;
+		Assert.Equal(center, gui.transform.Find("EnemyLife0").position);
+		Assert.Equal(gui.transform.Find("EnemyLifeAnchors/AnchorLeft").position, gui.transform.Find("EnemyLife1").position);
+		WaitFor(() => UnityEngine.Object.FindObjectsOfType<Boss>().All(b => b.isUsual()));
+		Run("wait 1");
+		Assert.Equal(new[] { "20", "10", "10" }, Enumerable.Range(0, 3).Select(i => Text("EnemyLife" + i + "/LifeText")));
+		foreach (Boss boss in UnityEngine.Object.FindObjectsOfType<Boss>().Skip(1)) { boss.addDamage(100); }
+		Run("wait 5");
+		Assert.Equal(S.BOSS_BATTLE, State);
+	}
+}
