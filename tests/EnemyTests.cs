@@ -10,7 +10,7 @@ public class EnemyTests : GameRun
 	Waves Spawn(string wave, float lifeTime = 0)
 	{
 		var info = new Waves.InitInfo { WavesList = new List<StageSettings.Waves> { new StageSettings.Waves { WavesList = {
-			new StageSettings.Wave { GenericTime = lifeTime, WaveObject = Resources.Load<GameObject>("callevan/Prefabs/Waves/" + wave) } } } } };
+			new StageSettings.Wave { GenericTime = lifeTime, WaveObject = (GameObject)Resources.Load("callevan/Prefabs/Waves/" + wave) } } } } };
 		return StageManager.Instance.makeWaves(StageManager.Instance.gameObject, info);
 	}
 

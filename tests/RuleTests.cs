@@ -40,8 +40,8 @@ public class RuleTests : GameRun
 	public void WavesSpawnAtTheirKeyTimesAndLoop()
 	{
 		ToBattle();
-		var wave = new StageSettings.Wave { KeyTime = 1, WaveObject = Resources.Load<GameObject>("callevan/Prefabs/Waves/Stage01/Standard2") };
-		var reused = new StageSettings.Wave { KeyTime = 0, Reuse = true, GenericTime = 100, WaveObject = Resources.Load<GameObject>("callevan/Prefabs/Waves/Stage03/Sway2") };
+		var wave = new StageSettings.Wave { KeyTime = 1, WaveObject = (GameObject)Resources.Load("callevan/Prefabs/Waves/Stage01/Standard2") };
+		var reused = new StageSettings.Wave { KeyTime = 0, Reuse = true, GenericTime = 100, WaveObject = (GameObject)Resources.Load("callevan/Prefabs/Waves/Stage03/Sway2") };
 		var info = new Waves.InitInfo { WavesList = new List<StageSettings.Waves> { new StageSettings.Waves { LoopCount = 1, WavesList = { wave, reused } } } };
 		int before = EnemyManager.Instance.getEnemyList().Count;
 		Waves waves = StageManager.Instance.makeWaves(StageManager.Instance.gameObject, info);

@@ -42,6 +42,4 @@ namespace UnityEngine
 			}
 		}
 	}
-
-	public class AudioListener : Behaviour { }
 }

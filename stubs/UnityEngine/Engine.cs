@@ -94,8 +94,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static bool HasMethod(Type type, string name, int argCount) { return FindMethod(type, name, argCount) != null; }
-
 		internal static void Call(object target, string name, params object[] args)
 		{
 			args = args ?? new object[0];
@@ -276,10 +274,9 @@ namespace UnityEngine
 		internal static void Reset() { loadedLevelName = null; lastOpenedURL = null; targetFrameRate = -1; }
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		internal string sceneName;
 		public bool allowSceneActivation = true;

@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
@@ -28,8 +27,8 @@ namespace UnityEngine
 		internal static void TakeTouch()
 		{
 			touching = hostDown || wasDown;
-			touch = new Touch { fingerId = 0, position = hostPosition, deltaPosition = hostPosition - lastPosition };
-			if (hostDown && !wasDown) { touch.phase = TouchPhase.Began; touch.deltaPosition = Vector2.zero; }
+			touch = new Touch { fingerId = 0, position = hostPosition };
+			if (hostDown && !wasDown) { touch.phase = TouchPhase.Began; }
 			else if (hostDown) { touch.phase = hostPosition == lastPosition ? TouchPhase.Stationary : TouchPhase.Moved; }
 			else { touch.phase = TouchPhase.Ended; }
 			wasDown = hostDown;

@@ -38,7 +38,6 @@ namespace UnityEngine
 		{
 			return Cloner.Clone(original, position, rotation);
 		}
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -99,7 +98,7 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
+		internal T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
 		public T GetComponentInChildren<T>() { return transform.ComponentsBelow<T>(false).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.ComponentsBelow<T>(includeInactive); }
 
@@ -130,7 +129,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.ComponentsBelow<T>(includeInactive); }
 		public T GetComponentInParent<T>()
@@ -154,18 +152,13 @@ namespace UnityEngine
 	{
 		[NonSerialized] bool mEnabled = true;
 		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
-		public bool isActiveAndEnabled { get { return mEnabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool awoken, started;
 		public bool useGUILayout { get; set; }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
-	}
+	public class ScriptableObject : Object { }
 }

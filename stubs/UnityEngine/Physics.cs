@@ -35,7 +35,7 @@ namespace UnityEngine
 
 	public class BoxCollider2D : Collider2D
 	{
-		public Vector2 size = Vector2.one;
+		public Vector2 size = new Vector2(1, 1);
 		internal Vector2 HalfSize { get { Vector3 s = transform.lossyScale; return new Vector2(Mathf.Abs(size.x * s.x) / 2, Mathf.Abs(size.y * s.y) / 2); } }
 		internal override bool OverlapPoint(Vector2 p) { return Closest(p) == p; }
 		internal override bool OverlapCircle(Vector2 c, float r) { return (Closest(c) - c).magnitude <= r; }
@@ -161,7 +161,7 @@ namespace UnityEngine
 		static void Tell(Collider2D to, Collider2D other, string message)
 		{
 			var collision = new Collision2D { collider = other };
-			foreach (MonoBehaviour b in to.GetComponents<MonoBehaviour>()) { if (b.enabled) { Engine.Call(b, message, collision); } }
+			foreach (MonoBehaviour b in to.gameObject.GetComponents<MonoBehaviour>()) { if (b.enabled) { Engine.Call(b, message, collision); } }
 		}
 
 		internal static void Step(float dt)
