@@ -94,6 +94,27 @@ public class RuleTests : GameRun
 	}
 
 	[Fact]
+	public void Stage4ShrinksTheSoapToItsLifeAndStage10SwapsItsSprites()
+	{
+		Saved("{\"callevan::opened_stage\": 4, \"callevan::last_stage\": 4}");
+		ToTitle();
+		Press(TitleButtons.TitleButtonType.TITLE_START);
+		Press(TitleButtons.TitleButtonType.STAGE_SELECT_START, 3);
+		Transform soap = Soap.transform.Find("SoapPosition/Soap1");
+		Assert.InRange(soap.localScale.x, 0.95f, 1f);
+		Assert.Equal(2, soap.GetComponentsInChildren<ParticleSystem>().Count(p => p.enableEmission));
+		Run("wait 120");
+		Assert.Equal(0.6f, soap.localScale.x, 3);
+		Assert.All(soap.GetComponentsInChildren<ParticleSystem>(), p => Assert.False(p.enableEmission));
+		Soap.addDamage(30);
+		Assert.Equal(0.3f, soap.localScale.x, 3);
+		EngineHost.Reset();
+		ToBattle(10);
+		Assert.Equal("soap_lv10", Soap.transform.Find("SoapPosition/Soap1").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.False(Soap.transform.Find("SoapPosition/SoapDish/DishFoam").gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void BubbleLevelsClampAtTheTopAndGiveTheirAbilities()
 	{
 		ToBattle();

@@ -108,7 +108,7 @@ public class TitleTests : GameRun
 	[Fact]
 	public void SpecialButtonsAppearWithTheirConditionsAndPickTheBubbleLevel()
 	{
-		string scores = string.Join(", ", Enumerable.Range(1, 10).Select(s => "\"callevan:" + s + ":score0\": " + (s == 4 ? 130000 : 46000)));
+		string scores = string.Join(", ", Enumerable.Range(1, 10).Select(s => "\"callevan:" + s + ":score0\": " + 46000));
 		Saved("{\"callevan::opened_stage\": 11, " + scores + "}");
 		ToTitle();
 		Press(B.TITLE_START);
