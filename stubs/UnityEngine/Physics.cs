@@ -181,7 +181,7 @@ namespace UnityEngine
 				{
 					Collider2D a = solid[i], b = solid[j];
 					Rigidbody2D ra = a.Body, rb = b.Body;
-					if (ra == rb || !((ra != null && ra.Moving) || (rb != null && rb.Moving))) { continue; }
+					if (ra == rb) { continue; }
 					if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer) || !Overlap(a, b)) { continue; }
 					Vector2 n = Normal(a, b);
 					Reflect(ra, n);

@@ -163,6 +163,6 @@ namespace UnityEngine
 		/// <summary>Seeds the generator (host control, for repeatable runs).</summary>
 		public static void InitState(int seed) { sRandom = new System.Random(seed); }
 		public static int Range(int min, int max) { return max <= min ? min : sRandom.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)sRandom.NextDouble() * (max - min); }
+		public static float Range(float min, float max) { return min + sRandom.Next(0, (1 << 24) + 1) / (float)(1 << 24) * (max - min); }
 	}
 }
