@@ -58,6 +58,11 @@ public class SoundTests : GameRun
 		Assert.False(Sound.Controller.IsPlaying(Touch));
 		Sound.Controller.Pause(second);
 		Assert.True(second.Player.IsPlaying());
+		player.Parallel.IntervalSec = 0.5f;
+		Run("wait 31");
+		Assert.NotNull(Sound.Controller.PlayByOrder(Touch));
+		Assert.Null(Sound.Controller.PlayByOrder(Touch));
+		Assert.Null(Sound.Controller.PlayByOrder("no such sound"));
 	}
 
 	[Fact]

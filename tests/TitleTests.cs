@@ -87,6 +87,7 @@ public class TitleTests : GameRun
 		Saved("{\"callevan::opened_stage\": 3}");
 		ToTitle();
 		Press(B.TITLE_START);
+		Assert.Equal(11, UnityEngine.Object.FindObjectsOfType<StageSelectSoap>().Length);
 		Assert.Null(UnityEngine.Object.FindObjectsOfType<TitleButtons>().FirstOrDefault(b => b.ButtonType == B.STAGE_SELECT_LEFT));
 		Press(B.STAGE_SELECT_RIGHT, 30);
 		Assert.Equal(2, StageManager.Instance.level);
