@@ -112,10 +112,9 @@ public static class GameHost
 	{
 		string[] names = Enumerable.Range(0, 15).Select(LayerMask.LayerToName).ToArray();
 		var collide = new HashSet<string> { "Bubble-Bubble", "Bubble-Wall", "Bubble-WallBottom", "Bubble-Enemy" };
-		var rows = names.Select((a, i) => new c03t02.LayerManager.LayerCollision
-		{
-			targetLayer = names.Select((b, j) => !collide.Contains(a + "-" + names[names.Length - j - 1]) && !collide.Contains(names[names.Length - j - 1] + "-" + a)).ToArray()
-		}).ToArray();
+		Func<string, string, bool> ignored = (a, b) => !collide.Contains(a + "-" + b) && !collide.Contains(b + "-" + a);
+		// A row's flags run from the last layer down to layer 0; true ignores the pair.
+		var rows = names.Select(a => new c03t02.LayerManager.LayerCollision { targetLayer = names.Reverse().Select(b => ignored(a, b)).ToArray() }).ToArray();
 		var layers = new GameObject("LayerManager").AddComponent<c03t02.LayerManager>();
 		layers.LayerNames = names;
 		layers.LayerLength = names.Length;
