@@ -93,11 +93,13 @@ namespace UnityEngine
 		static HashSet<int> ignored = new HashSet<int>();
 		static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		/// <summary>Records whether a pair of layers is ignored, in either order.</summary>
+		internal static void SetPair(HashSet<int> pairs, int layer1, int layer2, bool ignore)
 		{
 			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
-			if (ignore) { ignored.Add(key); } else { ignored.Remove(key); }
+			if (ignore) { pairs.Add(key); } else { pairs.Remove(key); }
 		}
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { SetPair(ignored, layer1, layer2, ignore); }
 		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2)); }
 
 		internal static IEnumerable<Collider2D> Hits(Func<Collider2D, bool> test, int layerMask)
@@ -174,13 +176,14 @@ namespace UnityEngine
 				if (body.angularVelocity != 0) { body.transform.Rotate(0, 0, body.angularVelocity * dt); }
 			}
 			Collider2D[] solid = Engine.colliders.Where(c => !c.destroyed && !c.isTrigger && c.enabled && c.gameObject.activeInHierarchy).ToArray();
+			Rigidbody2D[] owners = solid.Select(c => c.Body).ToArray();
 			var now = new HashSet<(Collider2D, Collider2D)>();
 			for (int i = 0; i < solid.Length; i++)
 			{
 				for (int j = i + 1; j < solid.Length; j++)
 				{
 					Collider2D a = solid[i], b = solid[j];
-					Rigidbody2D ra = a.Body, rb = b.Body;
+					Rigidbody2D ra = owners[i], rb = owners[j];
 					if (ra == rb) { continue; }
 					if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer) || !Overlap(a, b)) { continue; }
 					Vector2 n = Normal(a, b);
@@ -204,11 +207,7 @@ namespace UnityEngine
 	public static class Physics
 	{
 		static HashSet<int> ignored = new HashSet<int>();
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-		{
-			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
-			if (ignore) { ignored.Add(key); } else { ignored.Remove(key); }
-		}
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { Physics2D.SetPair(ignored, layer1, layer2, ignore); }
 	}
 
 	public struct LayerMask
