@@ -104,6 +104,11 @@ public static class GameHost
 				new callevan.SoundPlayer.RewindData { Sample_From = 20 * ClipFrequency, Sample_To = 0 },
 				new callevan.SoundPlayer.RewindData { Sample_From = 50 * ClipFrequency, Sample_To = 20 * ClipFrequency },
 			};
+			if (clipName == StageMusic)
+			{
+				// Setting 1 is the warning's stop: the stage music fades out.
+				player.SettingList = new List<callevan.SoundPlayer.SoundSettings> { new callevan.SoundPlayer.SoundSettings(), new callevan.SoundPlayer.SoundSettings { FadeOutSec = 1.5f } };
+			}
 		}
 	}
 

@@ -18,7 +18,7 @@ public class EnemyTests : GameRun
 	public void EachMovementPatternMovesItsOwnWay()
 	{
 		ToBattle();
-		foreach (string wave in new[] { "Stage02/Guardian2", "Stage03/Sway2", "Stage04/Circle", "Stage05/Split" }) { Spawn(wave); }
+		foreach (string wave in new[] { "Stage02/Guardian2", "Stage03/Sway2", "Stage04/Circle", "Stage05/Split", "Stage02/Angled" }) { Spawn(wave); }
 		Run("wait 150");
 		var start = UnityEngine.Object.FindObjectsOfType<EnemyBase>().ToDictionary(e => e, e => e.transform.position);
 		EnemyMoveSplit split = Find<EnemyMoveSplit>();
@@ -32,6 +32,9 @@ public class EnemyTests : GameRun
 		EnemyMoveCircle circle = Find<EnemyMoveCircle>();
 		Assert.NotEqual(start[circle].x, circle.transform.position.x);
 		Assert.True(split.transform.position.y < start[split].y);
+		// The angled wave's two start at x -2 heading +20° (toward +x) and at x 2 heading -20°; stage 1's fall straight.
+		EnemyBase[] angled = start.Keys.Where(e => e is EnemyMoveStandard && Mathf.Abs(start[e].x) > 1.7f).OrderBy(e => start[e].x).ToArray();
+		Assert.True(angled[0].transform.position.x > start[angled[0]].x && angled[1].transform.position.x < start[angled[1]].x);
 		Run("wait 60");
 		Assert.True(split == null);
 		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<EnemyMoveSplit>().Length);
@@ -84,6 +87,7 @@ public class EnemyTests : GameRun
 		ToBattle(7);
 		WaitFor(() => { EnemyManager.Instance.killAllEnemy(); return State == S.WARNING; });
 		Run("wait 2");
+		Assert.True(Sound.Controller.IsPlaying("m01_stage_soap_intro_loop_sus"));
 		MainGameGui gui = Find<MainGameGui>();
 		Vector3 center = gui.transform.Find("EnemyLifeAnchors/AnchorCenterForThreeBosses").position;
 		Assert.Equal(center, gui.transform.Find("EnemyLife0").position);

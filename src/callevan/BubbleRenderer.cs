@@ -188,9 +188,7 @@ public class BubbleRenderer : MonoBehaviour {
 		float dt = 1.0f / Time.deltaTime;
 
 		for(int i = 0; i < mVerticesNum; ++i){
-			// These arrays index rim vertex i+1 but test mIsPushed[i], so each flag check is one
-			// vertex off from the vertex it damps.
-			if( mIsPushed[i] ){
+			if( mIsPushed[i+1] ){
 				continue;
 			}
 			mTensions[i+1] -= mDecreaseRate * dt * mVelocitys[i+1];
@@ -205,7 +203,7 @@ public class BubbleRenderer : MonoBehaviour {
 		// direction. Trailing-side vertices get dragged along it.
 		Vector3 move = mLastPos - nowPos;
 		for(int i = 0; i < mVerticesNum; ++i){
-			if( mIsPushed[i] ){
+			if( mIsPushed[i+1] ){
 				continue;
 			}
 			//移動による計算

@@ -27,17 +27,15 @@ public class EnemyMoveStandard : EnemyBase {
             mRadius = GetComponent<BoxCollider2D>().size.x;
         }
 
-        // Time to cross from one wall to the other; divides by the x velocity, so a zero angle
-        // gives an infinite value.
-        mSideMoveTime = (Game.Instance.ScreenScale.x + mRadius) * 2 / mBaseVelocity.x;
+        // Time to cross from one wall to the other; divides by the size of the x velocity, so a
+        // zero angle gives an infinite value.
+        mSideMoveTime = (Game.Instance.ScreenScale.x + mRadius) * 2 / Mathf.Abs(mBaseVelocity.x);
     }
 
     protected override void movement() {
         var screen = Game.Instance.ScreenScale;
         var baseTargetPosition = mTargetPosition;
-        // The previous time minus the current one is negative, so the side timer runs backward as
-        // the global clock advances.
-        mSideMoveTimer += mLastGlobalElapsedTime - getGlobalElapsedTime();
+        mSideMoveTimer += getGlobalElapsedTime() - mLastGlobalElapsedTime;
         mLastGlobalElapsedTime = getGlobalElapsedTime();
         baseTargetPosition += new Vector3(mSideMoveTimer * mBaseVelocity.x, getGlobalElapsedTime() * mBaseVelocity.y, 0f);
         // Reflects the x position off each wall until it is back inside, so any overshoot folds

@@ -126,7 +126,7 @@ namespace cydatra
 		public void Stop( string name )
 		{
 			if( !players.ContainsKey( name ) ){ return; }
-			foreach( SoundPlayerBase p in players[name] ){ p.Stop(); }
+			foreach( SoundPlayerBase p in players[name] ){ Stop( p ); }
 		}
 
 		/// <summary>
@@ -162,7 +162,7 @@ namespace cydatra
 		/// </summary>
 		public void Stop( Handle handle )
 		{
-			if( IsOwn( handle ) ){ handle.Player.Stop(); }
+			if( IsOwn( handle ) ){ Stop( handle.Player ); }
 		}
 
 		// ================================================================
@@ -236,6 +236,13 @@ namespace cydatra
 		{
 			int count;
 			return handle != null && handle.Player != null && playCounts.TryGetValue( handle.Player , out count ) && count == handle.PlayCount;
+		}
+
+		// A paused player ignores Stop, so it is resumed first.
+		private void Stop( SoundPlayerBase player )
+		{
+			if( player.IsPause() ){ player.Play(); }
+			player.Stop();
 		}
 
 		/// <summary>
