@@ -166,7 +166,7 @@ public static class GameHost
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	/// <summary>What the screen would show: the texts and what a finger can touch, at their screen positions; then the sound.</summary>
 	public static string Show()

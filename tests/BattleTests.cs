@@ -100,7 +100,7 @@ public class BattleTests : GameRun
 		Press(B.RESULT_RETRY, 2);
 		WaitFor(() => State == S.BATTLE_START, 90);
 		Assert.Equal(1, StageManager.Instance.level);
-		Assert.InRange(UnityEngine.Object.FindObjectsOfType<AudioSource>().Single(a => a.name == "m01_stage_soap_intro_loop_sus" && a.isPlaying).time, 0f, 2f);
+		Assert.InRange(Playing("m01_stage_soap_intro_loop_sus").Single().time, 0f, 2f);
 	}
 
 	[Fact]

@@ -61,6 +61,12 @@ public abstract class GameRun : IDisposable
 
 	protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
+	/// <summary>The audio sources of the sound with the given name that are playing.</summary>
+	protected static AudioSource[] Playing(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.name == name && a.isPlaying).ToArray();
+	}
+
 	protected static Vector3 ScreenOf(Component c) { return Camera.main.WorldToScreenPoint(c.transform.position); }
 
 	protected void Tap(Component c, int frames = 5)
@@ -78,12 +84,11 @@ public abstract class GameRun : IDisposable
 
 	protected static StateBase.StateType State { get { return Find<GameScene>().stateType; } }
 	protected static Soap Soap { get { return Find<GameScene>().soap; } }
-	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	/// <summary>The text of the object whose path ends with the given names.</summary>
 	protected static string Text(string path)
 	{
-		return UnityEngine.Object.FindObjectsOfType<TextMesh>().First(t => PathOf(t.transform).EndsWith("/" + path)).text;
+		return UnityEngine.Object.FindObjectsOfType<TextMesh>().First(t => GameHost.PathOf(t.transform).EndsWith("/" + path)).text;
 	}
 
 	/// <summary>From the title through stage select into the battle of the given stage (opened in the saved data).</summary>

@@ -9,11 +9,6 @@ public class SoundTests : GameRun
 	const string Music = "m01_stage_soap_intro_loop_sus";
 	const string Touch = "fx_water_touch_bubble_my_a_01";
 
-	static AudioSource[] Playing(string name)
-	{
-		return UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.name == name && a.isPlaying).ToArray();
-	}
-
 	[Fact]
 	public void MutingAGroupSilencesItsPlayersAndTheTwoMutesStayApart()
 	{
