@@ -26,6 +26,9 @@ public class BattleTests : GameRun
 		Rub(x);
 		Assert.Single(BubbleManager.Instance.bubbleLists);
 		Assert.Equal("99", Text("PlayerLife/LifeText"));
+		Run(string.Format("tap {0} 96", x < 320 ? 390 : 250));
+		Assert.Single(BubbleManager.Instance.bubbleLists);
+		Assert.Equal("99", Text("PlayerLife/LifeText"));
 		Flick(x, x, 900);
 		WaitFor(() => enemy.isDead(), 60);
 		Assert.Equal("100", Text("scoreNum"));

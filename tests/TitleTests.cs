@@ -75,9 +75,9 @@ public class TitleTests : GameRun
 		Press(B.RANKING_LEFT);
 		Assert.Equal("3", Text("StageNum"));
 		Assert.Equal("09000", UnityEngine.Object.FindObjectsOfType<RankingCell>().Single(c => c.Rank == 0).GetComponentInChildren<TextMesh>().text);
-		Press(B.RANKING_RIGHT);
+		Run("down 420 500\nmove 330 500\nmove 240 500\nup\nwait 2");
 		Assert.Equal("1", Text("StageNum"));
-		Run("down 300 500\nmove 400 500\nmove 500 500\nup\nwait 2");
+		Press(B.RANKING_RIGHT);
 		Assert.Equal("2", Text("StageNum"));
 	}
 

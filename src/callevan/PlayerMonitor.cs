@@ -47,11 +47,12 @@ namespace callevan
 		private void updateRubSoap ()
 		{
 			// When the finger lifts, the last soap touched is told the touch has ended; the
-			// reference is kept here.
+			// reference is cleared, so the next touch starts a new rub.
 			if (!InputManager.Instance.isTouch (0)) {
 				if (mLastTouchedTower != null) {
 					mLastTouchedTower.endTouch ();
 				}
+				mLastTouchedTower = null;
 				return;
 			}
 			//当たった対象を探す
