@@ -99,16 +99,14 @@ public static class GameHost
 			source.loop = loop;
 			source.clip = new AudioClip { name = clipName, length = loop ? 60f : 1f, frequency = ClipFrequency };
 			var player = go.AddComponent<callevan.SoundPlayer>();
-			player.RewindDataList = clipName != StageMusic ? new callevan.SoundPlayer.RewindData[0] : new[]
+			if (clipName != StageMusic) { player.RewindDataList = new callevan.SoundPlayer.RewindData[0]; continue; }
+			player.RewindDataList = new[]
 			{
 				new callevan.SoundPlayer.RewindData { Sample_From = 20 * ClipFrequency, Sample_To = 0 },
 				new callevan.SoundPlayer.RewindData { Sample_From = 50 * ClipFrequency, Sample_To = 20 * ClipFrequency },
 			};
-			if (clipName == StageMusic)
-			{
-				// Setting 1 is the warning's stop: the stage music fades out.
-				player.SettingList = new List<callevan.SoundPlayer.SoundSettings> { new callevan.SoundPlayer.SoundSettings(), new callevan.SoundPlayer.SoundSettings { FadeOutSec = 1.5f } };
-			}
+			// Setting 1 is the warning's stop: the stage music fades out.
+			player.SettingList = new List<callevan.SoundPlayer.SoundSettings> { new callevan.SoundPlayer.SoundSettings(), new callevan.SoundPlayer.SoundSettings { FadeOutSec = 1.5f } };
 		}
 	}
 

@@ -57,7 +57,7 @@ namespace UnityEngine
 			Camera cam = Camera.main;
 			if (cam == null) { return null; }
 			Vector2 p = cam.ScreenToWorldPoint(hostPosition);
-			Collider2D hit = Physics2D.Hits(c => c.OverlapPoint(p), ~(1 << 2)).OrderBy(c => c.transform.position.z).FirstOrDefault();
+			Collider2D hit = Physics2D.Hits(c => c.OverlapPoint(p), Physics2D.DefaultRaycastLayers).OrderBy(c => c.transform.position.z).FirstOrDefault();
 			return hit == null ? null : hit.gameObject;
 		}
 

@@ -93,23 +93,25 @@ namespace UnityEngine
 		static HashSet<int> ignored = new HashSet<int>();
 		static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
-		/// <summary>Records whether a pair of layers is ignored, in either order.</summary>
+		/// <summary>One key for a pair of layers, in either order.</summary>
+		static int PairKey(int layer1, int layer2) { return Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2); }
+		/// <summary>Records whether a pair of layers is ignored.</summary>
 		internal static void SetPair(HashSet<int> pairs, int layer1, int layer2, bool ignore)
 		{
-			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+			int key = PairKey(layer1, layer2);
 			if (ignore) { pairs.Add(key); } else { pairs.Remove(key); }
 		}
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { SetPair(ignored, layer1, layer2, ignore); }
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2)); }
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains(PairKey(layer1, layer2)); }
 
-		internal static IEnumerable<Collider2D> Hits(Func<Collider2D, bool> test, int layerMask)
+		internal static Collider2D[] Hits(Func<Collider2D, bool> test, int layerMask)
 		{
 			return Engine.colliders.Where(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0 && test(c)).ToArray();
 		}
 		static RaycastHit2D Hit(Collider2D c, Vector2 p) { return new RaycastHit2D { collider = c, point = c.Closest(p) }; }
 
 		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) { return OverlapPointAll(point, layerMask).FirstOrDefault(); }
-		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) { return Hits(c => c.OverlapPoint(point), layerMask).ToArray(); }
+		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) { return Hits(c => c.OverlapPoint(point), layerMask); }
 
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
