@@ -71,6 +71,7 @@ public class BattleTests : GameRun
 		Fight();
 		Assert.Equal(S.GAMECLEAR, State);
 		Assert.Equal("CLEAR", Text("ClearText(Clone)"));
+		Assert.True(Find<Map>().transform.Find("DirtyBG1/FloorBG").GetComponent<SpriteRenderer>().color.a > 0.6f);
 		Assert.Equal(2, SaveDataManager.getData(":opened_stage", 1));
 		Run("wait 130");
 		Assert.Equal(S.GAME_RESULT, State);

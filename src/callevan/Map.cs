@@ -54,8 +54,7 @@ public class Map : MonoBehaviour {
 		//もしGETCLEANならばクリーンインターバルに置き換え
         if (updateType == updateType.TO_CLEAN)
         {
-            // Cleaning clamps to the clean interval, but alpha below still divides by the dirty
-            // interval, so when the two differ a fully dirty start does not map to alpha 1.
+            // Cleaning clamps to the clean interval, and alpha below divides by the same bound.
             maxInterval = mGetCleanInterval;
         }
 
@@ -64,14 +63,14 @@ public class Map : MonoBehaviour {
 
 
 		// RGBAのA(0.0～1.0)にセットする値を計算する
-		float rate_dirty_inv =  1.0f / mGetDirtyInterval;
+		float rate_dirty_inv =  1.0f / maxInterval;
 
 		// 汚れ時刻を元に汚れ値を算出
 		float alpha_10 = mGetDirtyTimer[dirtIdx]*rate_dirty_inv;
 
 		// 汚れの床のスプライトレンダラーを取得
         Color col = mDirtyFloorSprite[dirtIdx].color;
-		// alpha_10 runs from 0 to 1 over the dirty interval; with interval 4 and timer 1, alpha is
+		// alpha_10 runs from 0 to 1 over the timer's upper bound; with bound 4 and timer 1, alpha is
 		// 0.25.
 		col.a = alpha_10;
 
