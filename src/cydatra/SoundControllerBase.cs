@@ -86,7 +86,7 @@ namespace cydatra
 				foreach( SoundPlayerBase p in players[name] ){ if( p.IsPlaying() ){ p.LaterFadeOutStop(); } }
 			}
 			if( player.IsParallel() ){ player = FreePlayer( name ); }
-			return Start( name , player , position );
+			return PlayOn( player , position );
 		}
 
 		/// <summary>
@@ -96,7 +96,7 @@ namespace cydatra
 		{
 			SoundPlayerBase player;
 			if( !OutSoundPlayer( name , out player ) || !IsPastInterval( name , player ) ){ return null; }
-			return Start( name , FreePlayer( name ) , position );
+			return PlayOn( FreePlayer( name ) , position );
 		}
 
 		/// <summary>
@@ -219,7 +219,7 @@ namespace cydatra
 			return free;
 		}
 
-		private Handle Start( string name , SoundPlayerBase player , Vector3 position )
+		private Handle PlayOn( SoundPlayerBase player , Vector3 position )
 		{
 			player.PlayByOrder( position );
 			return new Handle{ Player = player , PlayCount = Count( player ) };
