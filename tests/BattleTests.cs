@@ -65,6 +65,22 @@ public class BattleTests : GameRun
 	}
 
 	[Fact]
+	public void AHeldBubbleKeepsItsFlickWhenANewerBubbleBursts()
+	{
+		ToBattle();
+		Run("wait 100");
+		Rub(250);
+		Rub(390);
+		Bubble held = (Bubble)BubbleManager.Instance.bubbleLists[0];
+		EnemyBase enemy = Enemies().OrderBy(e => e.transform.position.x).Last();
+		Flick(390, ScreenOf(enemy).x, ScreenOf(enemy).y);
+		Run("down 250 140");
+		WaitFor(() => enemy.isDead(), 90);
+		Run("move 250 200\nmove 250 260\nmove 250 320\nup\nwait 10");
+		Assert.True(ScreenOf(held).y > 200);
+	}
+
+	[Fact]
 	public void ClearingTheBossOpensTheNextStageAndShowsTheResult()
 	{
 		ToBattle();

@@ -75,9 +75,19 @@ public class EnemyTests : GameRun
 		Run("wait 60");
 		Assert.True(boss.transform.position.x > at.x);
 		WaitFor(() => EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().Any(e => e.getBossObject() == boss.gameObject), 300);
-		Assert.Equal(10, EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().First(e => e.getBossObject() == boss.gameObject).score);
+		EnemyBase dead = EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().First(e => e.getBossObject() == boss.gameObject);
+		Assert.Equal(10, dead.score);
+		WaitFor(() => dead.GetComponent<Collider2D>().enabled, 300);
+		dead.addDamage(100);
+		Run("wait 1");
+		Assert.True(dead.isDead());
+		// The boss's kill scores its living entourage, but not the one already dead.
+		int living = EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().Count(e => e.getBossObject() == boss.gameObject && !e.isDead());
+		int score = Find<GameScene>().enemyScore;
 		boss.addDamage(30);
 		WaitFor(() => State == S.GAMECLEAR, 10);
+		Run("wait 1");
+		Assert.Equal(score + 5000 + 10 * living, Find<GameScene>().enemyScore);
 		Assert.Equal(3, SaveDataManager.getData(":opened_stage", 1));
 	}
 

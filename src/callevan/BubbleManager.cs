@@ -311,7 +311,7 @@ namespace callevan
 			{
 				Bubble compObj = mBubbleLists[i] as Bubble;
 				//draggingbubbleに同じあったら空処理
-				if(mDraggingBubble != null && compObj.gameObject.GetHashCode() == mDraggingBubble.gameObject.GetHashCode() )
+				if(mDraggingBubble != null && killObj.gameObject.GetHashCode() == mDraggingBubble.gameObject.GetHashCode() )
 				{
 					mDraggingBubble = null;
 				}

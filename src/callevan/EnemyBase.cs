@@ -256,9 +256,8 @@ public class EnemyBase : MonoBehaviour {
     }
 
     protected virtual void updateDeadStart() {
-        // Only a safe kill of an already dead enemy skips the death effects; any other cause runs
-        // the full death sequence.
-        if(matchFlags(FlagsType.DEAD) && mDeathCause == DeathCauseType.SAFE_KILL) {
+        // An already dead enemy is only killed, so its score and death effects count once.
+        if(matchFlags(FlagsType.DEAD)) {
             kill();
         } else {
             // Only bubble hits and boss kills award score; soap hits, safe kills and falling off
