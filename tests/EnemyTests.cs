@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using callevan;
@@ -74,15 +75,16 @@ public class EnemyTests : GameRun
 		Vector3 at = boss.transform.position;
 		Run("wait 60");
 		Assert.True(boss.transform.position.x > at.x);
-		WaitFor(() => EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().Any(e => e.getBossObject() == boss.gameObject), 300);
-		EnemyBase dead = EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().First(e => e.getBossObject() == boss.gameObject);
+		Func<IEnumerable<EnemyBase>> entourage = () => EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().Where(e => e.getBossObject() == boss.gameObject);
+		WaitFor(() => entourage().Any(), 300);
+		EnemyBase dead = entourage().First();
 		Assert.Equal(10, dead.score);
 		WaitFor(() => dead.GetComponent<Collider2D>().enabled, 300);
 		dead.addDamage(100);
 		Run("wait 1");
 		Assert.True(dead.isDead());
 		// The boss's kill scores its living entourage, but not the one already dead.
-		int living = EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().Count(e => e.getBossObject() == boss.gameObject && !e.isDead());
+		int living = entourage().Count(e => !e.isDead());
 		int score = Find<GameScene>().enemyScore;
 		boss.addDamage(30);
 		WaitFor(() => State == S.GAMECLEAR, 10);
