@@ -34,6 +34,11 @@ public class BattleTests : GameRun
 		Assert.Equal("100", Text("scoreNum"));
 		Assert.Contains(" 100", UnityEngine.Object.FindObjectsOfType<ScorePop>().Select(p => p.GetComponent<TextMesh>().text));
 		Assert.True(Find<Map>().transform.Find("DirtyBG0/FloorBG").GetComponent<SpriteRenderer>().color.a > 0);
+		// A flick goes the way the finger last moved: up, then to the right.
+		Rub(300);
+		Bubble bubble = BubbleManager.Instance.bubbleLists.Cast<Bubble>().Last();
+		Run("down 300 140\nmove 300 200\nmove 400 200\nup\nwait 10");
+		Assert.True(ScreenOf(bubble).x > 350);
 	}
 
 	[Fact]
@@ -143,6 +148,21 @@ public class BattleTests : GameRun
 		Press(B.PAUSE_STAGE_SELECT, 10);
 		Assert.Equal(S.TITLE, State);
 		Assert.NotNull(Find<TitleStageSelectScene>());
+	}
+
+	[Fact]
+	public void APauseOnTheFrameTheBossEntersHoldsTheWarningUntilBack()
+	{
+		ToBattle();
+		// The finger rests on the pause button and lifts on the frame the last wave ends.
+		Vector3 button = ScreenOf(UnityEngine.Object.FindObjectsOfType<TitleButtons>().Single(b => b.ButtonType == B.PAUSE_BUTTON));
+		Run(string.Format("down {0:0} {1:0}", button.x, button.y));
+		WaitFor(() => { EnemyManager.Instance.killAllEnemy(); return UnityEngine.Object.FindObjectsOfType<Waves>().All(w => w.isEnd()) && EnemyManager.Instance.isAllEnemyAnnihilation(); });
+		Run("up\nwait 5");
+		Assert.Equal(S.PAUSE, State);
+		Press(B.PAUSE_BACK);
+		Assert.Equal(S.WARNING, State);
+		Assert.False(Pauser.isPause());
 	}
 
 	[Fact]

@@ -10,7 +10,11 @@ public class BootTests : GameRun
 		Boot();
 		Run("wait 30");
 		Assert.NotNull(Find<submit.LogoManager>());
-		Run("wait 200");
+		// The old scene goes under the dark screen; the fade and its loading spinner stay.
+		submit.Fade fade = null;
+		WaitFor(() => (fade = Find<submit.Fade>()) != null && fade.getState() == submit.Fade.STATE.FADE_OUT, 200);
+		Assert.True(fade.loadingObj != null);
+		Run("wait 40");
 		Assert.Null(Find<submit.LogoManager>());
 		Assert.Equal("submit_Launchar_tate", Application.loadedLevelName);
 		Assert.NotNull(Find<TitleTitleScene>());

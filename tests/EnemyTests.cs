@@ -75,6 +75,10 @@ public class EnemyTests : GameRun
 		Vector3 at = boss.transform.position;
 		Run("wait 60");
 		Assert.True(boss.transform.position.x > at.x);
+		// Past its last point (x -3.5) it moves back toward the first (x 0).
+		WaitFor(() => boss.transform.position.x < -3f, 420);
+		Run("wait 90");
+		Assert.InRange(boss.transform.position.x, -3f, -1f);
 		Func<IEnumerable<EnemyBase>> entourage = () => EnemyManager.Instance.getEnemyList().Cast<EnemyBase>().Where(e => e.getBossObject() == boss.gameObject);
 		WaitFor(() => entourage().Any(), 300);
 		EnemyBase dead = entourage().First();

@@ -42,15 +42,22 @@ public class RuleTests : GameRun
 		ToBattle();
 		var wave = new StageSettings.Wave { KeyTime = 1, WaveObject = (GameObject)Resources.Load("callevan/Prefabs/Waves/Stage01/Standard2") };
 		var reused = new StageSettings.Wave { KeyTime = 0, Reuse = true, GenericTime = 100, WaveObject = (GameObject)Resources.Load("callevan/Prefabs/Waves/Stage03/Sway2") };
-		var info = new Waves.InitInfo { WavesList = new List<StageSettings.Waves> { new StageSettings.Waves { LoopCount = 1, WavesList = { wave, reused } } } };
+		var everyPass = new StageSettings.Wave { KeyTime = 0, GenericTime = 100, WaveObject = (GameObject)Resources.Load("callevan/Prefabs/Waves/Stage02/Guardian2") };
+		var info = new Waves.InitInfo { WavesList = new List<StageSettings.Waves> { new StageSettings.Waves { LoopCount = 1, WavesList = { wave, reused, everyPass } } } };
 		int before = EnemyManager.Instance.getEnemyList().Count;
+		// Time stands still: nothing spawns until it moves.
+		Time.timeScale = 0;
 		Waves waves = StageManager.Instance.makeWaves(StageManager.Instance.gameObject, info);
+		Run("wait 3");
+		Assert.Equal(before, EnemyManager.Instance.getEnemyList().Count);
+		Time.timeScale = 1;
 		Run("wait 30");
-		Assert.Equal(before + 2, EnemyManager.Instance.getEnemyList().Count);
-		Run("wait 45");
 		Assert.Equal(before + 4, EnemyManager.Instance.getEnemyList().Count);
+		// At 1 s the key 1 wave and the second pass's key 0 wave (not the reused one) come.
+		Run("wait 45");
+		Assert.Equal(before + 8, EnemyManager.Instance.getEnemyList().Count);
 		Run("wait 120");
-		Assert.Equal(before + 6, EnemyManager.Instance.getEnemyList().Count);
+		Assert.Equal(before + 10, EnemyManager.Instance.getEnemyList().Count);
 		Assert.False(waves.isEnd());
 		EnemyManager.Instance.killWavesEnemy(waves.gameObject, EnemyBase.DeathCauseType.SAFE_KILL);
 		Run("wait 120");
@@ -125,6 +132,9 @@ public class RuleTests : GameRun
 		Assert.Equal(1, bubble.level);
 		Assert.Equal(5, bubble.bossAttack);
 		Assert.True(bubble.enableCombine());
+		Run("wait 120");
+		Vector3[] rim = bubble.GetComponent<MeshFilter>().mesh.vertices.Skip(1).ToArray();
+		Assert.InRange(rim.Average(v => v.magnitude), 0.45f, 0.55f);
 		bubble.changeLevel(3);
 		Assert.Equal(Bubble.AbilityType.STASIS, bubble.abilityType);
 		Assert.Equal(0, bubble.bossAttack);
@@ -136,7 +146,7 @@ public class RuleTests : GameRun
 		Assert.Equal(3, bubble.transform.childCount - 1);
 		Assert.False(bubble.enableCombine());
 		BubbleManager.Instance.setDefaultBubbleLevel(99);
-		Assert.Equal(7, BubbleManager.Instance.getDefaultBubbleLevel());
+		Assert.Equal(6, BubbleManager.Instance.getDefaultBubbleLevel());
 	}
 
 	[Fact]
@@ -201,17 +211,21 @@ public class RuleTests : GameRun
 		var oneShot = new GameTimer(0.5f, GameTimer.TYPE.ONE_SHOT);
 		var loop = new GameTimer(0.5f, GameTimer.TYPE.LOOP);
 		var smooth = new GameTimer(0.5f, GameTimer.TYPE.LOOP_SMOOTH);
+		var pingPong = new GameTimer(0.5f, GameTimer.TYPE.LOOP_PINGPONG);
 		var results = new List<bool[]>();
 		for (int i = 0; i < 4; i++)
 		{
 			EngineHost.Frame(0.2f);
-			results.Add(new[] { normal.Update(), oneShot.Update(), loop.Update(), smooth.Update() });
+			results.Add(new[] { normal.Update(), oneShot.Update(), loop.Update(), smooth.Update(), pingPong.Update() });
 		}
 		Assert.Equal(new[] { false, false, true, true }, results.Select(r => r[0]));
 		Assert.Equal(new[] { false, false, true, false }, results.Select(r => r[1]));
 		Assert.Equal(new[] { false, false, true, false }, results.Select(r => r[2]));
 		Assert.Equal(new[] { false, false, true, false }, results.Select(r => r[3]));
+		Assert.Equal(new[] { false, false, true, false }, results.Select(r => r[4]));
 		Assert.Equal(1f, normal.timeRate);
+		Assert.Equal(0.5f, normal.elapsedTime);
+		Assert.Equal(0.6f, pingPong.timeRate, 3);
 		Assert.Equal(0.4f, loop.timeRate, 3);
 		Assert.Equal(0.6f, smooth.timeRate, 3);
 		Assert.True(oneShot.IsTimeUp());

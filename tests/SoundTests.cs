@@ -14,6 +14,8 @@ public class SoundTests : GameRun
 	{
 		ToTitle();
 		SoundGroup bgm = Sound.Controller.GetSoundGroup("BGM");
+		SoundPlayer[] players = bgm.GetComponentsInChildren<SoundPlayer>();
+		Assert.Equal(Enumerable.Range(0, players.Length), players.Select(p => p.id));
 		AudioSource music = Playing(Music).Single();
 		Assert.Equal(1f, music.volume);
 		bgm.Mute = true;
@@ -110,10 +112,18 @@ public class SoundTests : GameRun
 		Assert.InRange(player.GetVolume(), 0.2f, 0.8f);
 		Run("wait 30");
 		Assert.Equal(1f, player.GetVolume());
+		// A delayed fade-in starts silent and takes the length it is given.
+		player.Stop();
+		player.DelayPlayFadeIn(0.25f, 1f);
+		Run("wait 45");
+		Assert.InRange(player.GetVolume(), 0.3f, 0.7f);
 		player.RandomSet.IsRandom = true;
 		player.Stop();
 		Sound.Controller.PlayByOrder(Touch, Vector3.zero);
 		int first = player.GetRandomSelect();
 		Assert.NotEqual(first, player.GetRandomSelect());
+		player.SettingList.RemoveRange(1, 2);
+		Assert.Equal(0, player.GetRandomSelect());
+		Assert.Equal(0, player.GetRandomSelect());
 	}
 }

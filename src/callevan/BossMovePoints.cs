@@ -47,9 +47,9 @@ namespace callevan
 					transform.position = rNextPoint.Value;
 					mStartPosition = transform.position;
 					mPointIndex += 1;
-					// The index wraps to zero one step before the last point, so the segment from
-					// the last point back to the first is never taken.
-					if(mPoints.Count-1 == mPointIndex)
+					// The index wraps to zero past the last point, so the last segment leads back to
+					// the first point.
+					if(mPoints.Count == mPointIndex)
 					{
 						mPointIndex = 0;
 					}

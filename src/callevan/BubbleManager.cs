@@ -68,9 +68,8 @@ namespace callevan
 
 		public void setDefaultBubbleLevel(int level)
 		{
-			// Unlike addDefaultBubbleLevel, the upper bound here is BubbleData.Length itself, one
-			// past the last index.
-			mDefaultBubbleLevel = Mathf.Clamp(level, BUBBLE_INIT_LEVEL, BubbleManager.Instance.bubbleSettings.BubbleData.Length);
+			// The upper bound is the last index of BubbleData.
+			mDefaultBubbleLevel = Mathf.Clamp(level, BUBBLE_INIT_LEVEL, BubbleManager.Instance.bubbleSettings.BubbleData.Length - 1);
 		}
 		
 		// Use this for initialization
@@ -133,6 +132,7 @@ namespace callevan
 				{
 					// A touch on the soap cancels the whole search, even if a bubble was hit
 					// earlier in the list.
+					mDraggingBubble = null;
 					return;
 				}
 					

@@ -230,7 +230,7 @@ public class BubbleRenderer : MonoBehaviour {
 			if( mIsPushed[i] ){
 				continue;
 			}
-			Vector2 goal = mRadius * sizeRate * (Vector2)mDefaultPos[i];
+			Vector2 goal = mRadius * sizeRate * (Vector2)mNormal[i];
 			Vector2 force = goal - (Vector2)mVertices[i];
 			mTensions[i] += mSurfaceTension * dt * force;
 
@@ -572,6 +572,7 @@ public class BubbleRenderer : MonoBehaviour {
 	}
 	
 	void OnDestroy(){
+		Destroy(mMesh);
 		mMesh = null;
 	}
 	

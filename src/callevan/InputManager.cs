@@ -65,8 +65,8 @@ namespace callevan
 			// MEMO:
 			// 各メンバーはフレームを保持しているが、実質的にはこのUpdate時に情報が流れてくるので、現在のフレーム情報のみ更新
  			for (int frame = MAX_FRAME_NUM - 1; CURRENT_FRAME_IDX < frame; frame--){
-				// フレーム時間を取得
-				mDeltaTime[frame] = Time.deltaTime;
+				// フレーム時間も前のフレームのものに塗り替える
+				mDeltaTime[frame] = mDeltaTime[frame - 1];
 				// すべてのタッチイベント情報を前のフレームのものに塗り替える
 				for(int fingerIndex = 0; fingerIndex < MAX_TOUCH_NUM; fingerIndex++){
 					mDownPos[fingerIndex, frame] = mDownPos[fingerIndex, frame - 1];
@@ -77,6 +77,8 @@ namespace callevan
 					mIsTouchEnd[fingerIndex, frame] = mIsTouchEnd[fingerIndex, frame - 1];
 				}
 			}
+			// 現在のフレーム時間を取得
+			mDeltaTime[CURRENT_FRAME_IDX] = Time.deltaTime;
 
     		// タッチ情報更新
 			for (int i = 0; i < MAX_TOUCH_NUM; i++) {

@@ -38,7 +38,7 @@ namespace callevan
 			}
 
 			//ボス登場開始
-			if (StageManager.Instance.isBossEntryStart ()) {
+			if (mNextState == this && StageManager.Instance.isBossEntryStart ()) {
 				mNextState = changeNextState (new StateWarning ());
 			}
 

@@ -110,8 +110,8 @@ namespace callevan
             }
 
             // Elapsed time is 0 only right after a group starts or is set, so the key time 0 waves
-            // spawn on that first frame.
-            bool isFirst = ( mElapsedTime == 0 );
+            // spawn on the first frame that time advances.
+            bool isFirst = ( mElapsedTime == 0 && 0 < Time.deltaTime );
 
             bool isElapse = elapseTime();
             if ( isElapse || isFirst ) {
@@ -121,10 +121,12 @@ namespace callevan
             }
             if ( isEndActiveWaves() ) {
                 // With LoopCount 2 a group runs 3 times, and IsRepeat loops it forever. Keeping
-                // the leftover time avoids drift between loops.
+                // the leftover time avoids drift between loops, and the key time 0 waves of the
+                // next pass spawn here.
                 if ( mActiveWavesLoopCount < getActiveWavesLoopCount() || mIsRepeat ) {
                     mActiveWavesLoopCount++;
                     mElapsedTime -= mActiveWavesLastTime;
+                    makeWave( getActiveWaves(), 0, transform.position, mElapsedTime );
                 } else {
                     // The next group starts only after every enemy from this Waves object is dead.
                     if ( EnemyManager.Instance.isWavesEnemyAnnihilation( this.gameObject ) ) {

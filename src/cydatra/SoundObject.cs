@@ -35,13 +35,15 @@ namespace cydatra
 		public void Setup( )
 		{
 			// Recurses through direct children only; a child without a SoundObject stops the walk
-			// for its own descendants.
+			// for its own descendants. Each SoundObject child gets the next id from 0.
+			int childId = 0;
 			foreach( Transform t in transform )
 			{
 				SoundObject so = t.GetComponent<SoundObject>();
 				if( so != null )
 				{
 					so.master = this ;
+					so.id = childId++ ;
 					so.Setup() ;
 				}
 			}

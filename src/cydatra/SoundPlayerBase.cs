@@ -217,6 +217,9 @@ namespace cydatra
 		/// <summary>前回選択した値</summary>
 		private int						lastSelect = -1;
 
+		/// <summary>ディレイ後のフェードイン秒数</summary>
+		private float					delayFadeInSec;
+
 		// デバッグ
 		public float					__LocalVolume;
 		public float					__MasterVolume;
@@ -301,9 +304,9 @@ namespace cydatra
 				else
 				{audios.Play(); state = STATE.PLAYING; DebugLog("Pause-Play",debugFooter);}
 			}
-			// After a pause during a delay the state is now STOP, so this branch runs as well and
-			// starts playback at once.
-			if( IsStop() )
+			// After a pause during a delay the state is STOP again, and the delay still plays it
+			// when it ends.
+			else if( IsStop() )
 			{Reset(); audios.Play(); state = STATE.PLAYING; DebugLog("Play",debugFooter);}
 		}
 
@@ -381,8 +384,8 @@ namespace cydatra
 		/// </summary>
 		public void DelayPlayFadeIn( float delaySec , float fadeInsSec )
 		{
-			// fadeInsSec is not stored; the fade-in that follows the delay reads Current.FadeInSec
-			// when the delay ends.
+			// fadeInsSec is kept for the fade-in that follows when the delay ends.
+			delayFadeInSec = fadeInsSec;
 			Delay.Setup( delaySec , nextFeadIn:true );
 			Delay.Start();
 		}
@@ -629,10 +632,9 @@ namespace cydatra
 			int index = 0;
 			if( 0 < SettingList.Count )
 			{
-				// With smart random on and only one setting, index 0 always equals lastSelect
-				// after the first pick and this loop never ends.
+				// Smart random repeats the pick only when another setting is there to choose.
 				do{ index = UnityEngine.Random.Range ( 0 , SettingList.Count ); }
-				while( RandomSet.IsSmartRandom == true && index == lastSelect );
+				while( RandomSet.IsSmartRandom == true && 1 < SettingList.Count && index == lastSelect );
 			}
 			lastSelect = index;
 			return index;
@@ -798,8 +800,8 @@ namespace cydatra
 				Delay.Update ();
 				if( Delay.IsEnd() )
 				{
-					// The fade-in begins at the fade actor's last volume, not at zero.
-					if( Delay.IsNextFadeIn () ){ PlayFadeIn ( Fade.GetVolume () , 1f , Current.FadeInSec ); }
+					// The fade-in begins at zero and lasts the seconds given with the delay.
+					if( Delay.IsNextFadeIn () ){ PlayFadeIn ( 0f , 1f , delayFadeInSec ); }
 					else{ Play (); }
 					Delay.Finish ();
 				}

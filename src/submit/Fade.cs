@@ -168,10 +168,8 @@ public class Fade : MonoBehaviour {
 
         for (var i = 0; i < objects.Length; i++)
         {
-            // Matching is by name, so any scene object sharing the fade's name or its parent's
-            // name also survives.
-            if (objects[i].name != gameObject.name && 
-                objects[i].name != gameObject.transform.parent.name)
+            // Objects kept across scene loads, this fade and its children among them, survive.
+            if (objects[i].scene != gameObject.scene)
             {
                 Destroy(objects[i]);
             }

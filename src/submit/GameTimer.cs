@@ -65,7 +65,7 @@ public class GameTimer {
     {
         get
         {
-            return limitTime - leftTime;
+            return leftTime;
         }
     }
 
@@ -83,6 +83,7 @@ public class GameTimer {
         {
             if (type == TYPE.ONE_SHOT)
             {
+                timeRate = 1.0f;
                 if (!mIsEndOneShot)
                 {
                     mIsEndOneShot = true;
@@ -163,6 +164,16 @@ public class GameTimer {
                 }
                 timeRate = leftTime / limitTime;
                 break;
+            case TYPE.LOOP_PINGPONG:
+                // 端に着いたら向きを変える
+                leftTime = Mathf.Clamp(leftTime, 0.0f, limitTime);
+                timeRate = leftTime / limitTime;
+                mIsTimeUp = mIsPingPongUp ? (timeRate >= 1.0f) : (timeRate <= 0.0f);
+                if (mIsTimeUp)
+                {
+                    mIsPingPongUp = !mIsPingPongUp;
+                }
+                break;
         }
 
         return mIsTimeUp;
@@ -174,6 +185,7 @@ public class GameTimer {
         leftTime = 0.0f;
         timeRate = 0.0f;
         mIsEndOneShot = false;
+        mIsPingPongUp = true;
     }
 
     public void SetFullTime()

@@ -20,7 +20,15 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene { public string name; }
+	/// <summary>A scene by name; objects kept across loads are in the one named DontDestroyOnLoad.</summary>
+	public struct Scene
+	{
+		public string name;
+		public static bool operator ==(Scene a, Scene b) { return a.name == b.name; }
+		public static bool operator !=(Scene a, Scene b) { return a.name != b.name; }
+		public override bool Equals(object obj) { return obj is Scene s && s == this; }
+		public override int GetHashCode() { return name == null ? 0 : name.GetHashCode(); }
+	}
 }
 
 namespace UnityEngine.Events

@@ -69,6 +69,10 @@ namespace UnityEngine
 
 		public Transform transform { get { return (Transform)components[0]; } }
 		public GameObject gameObject { get { return this; } }
+		public SceneManagement.Scene scene
+		{
+			get { return new SceneManagement.Scene { name = transform.root.gameObject.keepOnLoad ? "DontDestroyOnLoad" : Application.loadedLevelName }; }
+		}
 		public bool activeSelf { get { return mActive; } }
 		public bool activeInHierarchy
 		{
