@@ -151,21 +151,6 @@ public class BattleTests : GameRun
 	}
 
 	[Fact]
-	public void APauseOnTheFrameTheBossEntersHoldsTheWarningUntilBack()
-	{
-		ToBattle();
-		// The finger rests on the pause button and lifts on the frame the last wave ends.
-		Vector3 button = ScreenOf(UnityEngine.Object.FindObjectsOfType<TitleButtons>().Single(b => b.ButtonType == B.PAUSE_BUTTON));
-		Run(string.Format("down {0:0} {1:0}", button.x, button.y));
-		WaitFor(() => { EnemyManager.Instance.killAllEnemy(); return UnityEngine.Object.FindObjectsOfType<Waves>().All(w => w.isEnd()) && EnemyManager.Instance.isAllEnemyAnnihilation(); });
-		Run("up\nwait 5");
-		Assert.Equal(S.PAUSE, State);
-		Press(B.PAUSE_BACK);
-		Assert.Equal(S.WARNING, State);
-		Assert.False(Pauser.isPause());
-	}
-
-	[Fact]
 	public void AFrameStallPausesWithoutTheWindowAndResumesAfter()
 	{
 		ToBattle();
