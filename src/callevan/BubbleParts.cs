@@ -20,9 +20,9 @@ namespace callevan
       mBubbleRenderer = transform.GetComponentInParent<BubbleRenderer>();
 
       // 20頂点で構成されているので、どこの頂点に配置するかを決めている
-      mTargetVertexID = Mathf.RoundToInt(20f * (VertexAngle / 360f)) + 1;
-      if (mTargetVertexID > 20)
-        mTargetVertexID -= 20;
+      mTargetVertexID = Mathf.RoundToInt(BubbleRenderer.mVerticesNum * (VertexAngle / 360f)) + 1;
+      if (mTargetVertexID > BubbleRenderer.mVerticesNum)
+        mTargetVertexID -= BubbleRenderer.mVerticesNum;
 
       // オブジェクトはBubbleRendererと同じソートオーダーに存在させている
       SpriteRenderer mySprite = GetComponent<SpriteRenderer>();

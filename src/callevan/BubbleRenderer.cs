@@ -155,16 +155,16 @@ public class BubbleRenderer : MonoBehaviour {
 
 		mTouchedTime -= Time.deltaTime;
 
-		// This is the frame rate (1/deltaTime), not the frame time; forces scaled by it act as
-		// impulses that are applied fully within one frame.
-		float dt = 1.0f / Time.deltaTime;
+		// Forces scaled by the inverse frame time act as impulses that are applied fully within
+		// one frame.
+		float invDeltaTime = 1.0f / Time.deltaTime;
 		for(int i = 0; i <= mVerticesNum; ++i){
 			if( mTouchedTime < 0 ){
 				mTensions[i] = Vector2.zero;
 			}else{
 				// While touched, every vertex is pushed along its normal. Vertex 0 has a zero
 				// normal, so the centre stays still.
-				mTensions[i] = mTouchedPower * dt * mNormal[i];
+				mTensions[i] = mTouchedPower * invDeltaTime * mNormal[i];
 			}
 		}
 
@@ -185,19 +185,19 @@ public class BubbleRenderer : MonoBehaviour {
 	}
 
 	void updateTensionsByFriction(){
-		float dt = 1.0f / Time.deltaTime;
+		float invDeltaTime = 1.0f / Time.deltaTime;
 
 		for(int i = 0; i < mVerticesNum; ++i){
 			if( mIsPushed[i+1] ){
 				continue;
 			}
-			mTensions[i+1] -= mDecreaseRate * dt * mVelocitys[i+1];
+			mTensions[i+1] -= mDecreaseRate * invDeltaTime * mVelocitys[i+1];
 		}
 	}
 
 	void updateTensionsByPositionMove(){
 		//動いた量と力を考える
-		float dt = 1.0f / Time.deltaTime;
+		float invDeltaTime = 1.0f / Time.deltaTime;
 		Vector3 nowPos = transform.position;
 		// This is the last position minus the current one, so it points opposite to the travel
 		// direction. Trailing-side vertices get dragged along it.
@@ -212,12 +212,12 @@ public class BubbleRenderer : MonoBehaviour {
 				continue;
 			}
 
-			mTensions[i+1] += dt * mFloorFriction * (Vector2)move;
+			mTensions[i+1] += invDeltaTime * mFloorFriction * (Vector2)move;
 		}
 	}
 
 	void updateTensionsBySurface(){
-		float dt = 1.0f / Time.deltaTime;
+		float invDeltaTime = 1.0f / Time.deltaTime;
 		mWaitSizeTimer += Time.deltaTime * mWaitSizeTimerSpeed;
 		// Keeps the breathing phase within 0..2π so the float does not grow without bound.
 		if( mWaitSizeTimer > Mathf.PI * 2.0f ){
@@ -232,7 +232,7 @@ public class BubbleRenderer : MonoBehaviour {
 			}
 			Vector2 goal = mRadius * sizeRate * (Vector2)mNormal[i];
 			Vector2 force = goal - (Vector2)mVertices[i];
-			mTensions[i] += mSurfaceTension * dt * force;
+			mTensions[i] += mSurfaceTension * invDeltaTime * force;
 
 			int previousVertexNumber = (i-1 < 1) ? mVerticesNum : i-1;
 			int nextVertexNumber 	 = (i+1 > mVerticesNum) ? 1 : i+1;
@@ -243,7 +243,7 @@ public class BubbleRenderer : MonoBehaviour {
 				continue;
 			}
 
-			mTensions[i] += mNearVerticesTension * dt * force2;
+			mTensions[i] += mNearVerticesTension * invDeltaTime * force2;
 		}
 	}
 	
@@ -307,7 +307,7 @@ public class BubbleRenderer : MonoBehaviour {
 
 		// Maps the direction to the other bubble onto the rim vertex nearest it. Vertex 1 is at
 		// the top and vertices go counter-clockwise; the result is wrapped into 1..20.
-		int pivot = 15 + 1 + Mathf.RoundToInt((angle - mWaitSizeTimerSpeed)/ ((2.0f * Mathf.PI) / mVerticesNum) );
+		int pivot = 15 + 1 + Mathf.RoundToInt((angle - Mathf.PI)/ ((2.0f * Mathf.PI) / mVerticesNum) );
 		if( pivot < 1 ){
 			pivot =  pivot + mVerticesNum;
 		}
@@ -532,43 +532,42 @@ public class BubbleRenderer : MonoBehaviour {
 		BubbleSettings.AbilityData data = SingletonMonoBehaviour<BubbleManager>.Instance.bubbleSettings.BubbleData[ mLevel ];
 
 		//１マスのサイズ
-		float flag = 0.0f;
+		float halfCellSize = 0.0f;
 		Vector2 centerPos;
 		switch (data.Type) {
 		case Bubble.AbilityType.NORMAL:
-			// flag is half a cell width in the atlas, so the UV circle fills exactly one cell;
-			// pattern n's centre is at (2n+1)·flag.
-			flag = 1/16.0f;
-			centerPos = new Vector2(flag + nowPatternNum * 2 * flag,1-flag);
+			// The UV circle fills exactly one cell; pattern n's centre is at (2n+1) half cells.
+			halfCellSize = 1/16.0f;
+			centerPos = new Vector2(halfCellSize + nowPatternNum * 2 * halfCellSize,1-halfCellSize);
 			break;
 			
 		case Bubble.AbilityType.EXPLODE: //バクダン
-			flag = 1/8.0f;
-			centerPos = new Vector2(flag + nowPatternNum * 2 * flag,1- 2*flag);
+			halfCellSize = 1/8.0f;
+			centerPos = new Vector2(halfCellSize + nowPatternNum * 2 * halfCellSize,1- 2*halfCellSize);
 			break;
 
 		case Bubble.AbilityType.STASIS: //時が止まる
-			flag = 1/8.0f;
+			halfCellSize = 1/8.0f;
 			// Reads the previous level's entry, so a STASIS level must never be level 0.
 			if(SingletonMonoBehaviour<BubbleManager>.Instance.bubbleSettings.BubbleData[ mLevel-1 ].Type == Bubble.AbilityType.STASIS) {
-				centerPos = new Vector2(flag + nowPatternNum * 2 * flag,1- 6*flag);
+				centerPos = new Vector2(halfCellSize + nowPatternNum * 2 * halfCellSize,1- 6*halfCellSize);
 			} else {
-				centerPos = new Vector2(flag + nowPatternNum * 2 * flag,1- 4*flag);
+				centerPos = new Vector2(halfCellSize + nowPatternNum * 2 * halfCellSize,1- 4*halfCellSize);
 			}
 			break;
 
 		case Bubble.AbilityType.MULTI_EXPLODE: //多段花火
-			flag = 1/8.0f;
-			centerPos = new Vector2(1 - flag,1-(flag + nowPatternNum * 2 * flag));
+			halfCellSize = 1/8.0f;
+			centerPos = new Vector2(1 - halfCellSize,1-(halfCellSize + nowPatternNum * 2 * halfCellSize));
 			break;
 
 		default: //間違ってる
-			flag = 1/8.0f;
-			centerPos = new Vector2(1-flag,1-7*flag);
+			halfCellSize = 1/8.0f;
+			centerPos = new Vector2(1-halfCellSize,1-7*halfCellSize);
 			break;
 		};
 		// Centre of the cell plus a radius of half a cell.
-		return centerPos + flag * pos;
+		return centerPos + halfCellSize * pos;
 	}
 	
 	void OnDestroy(){
