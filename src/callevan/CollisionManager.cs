@@ -82,10 +82,10 @@ namespace callevan
 			Vector3 newVelocity = (bubble.preVelocity + other.preVelocity)/2.0f;
 			// The merged speed is the slower of the two input speeds, pointed along their average
 			// direction; for example speeds 4 and 10 give length 4.
-			float	denominator = (bubble.preVelocity.magnitude < other.preVelocity.magnitude) ?	//まず遅くなるで表現する
+			float	slowerSpeed = (bubble.preVelocity.magnitude < other.preVelocity.magnitude) ?	//まず遅くなるで表現する
 						bubble.preVelocity.magnitude : other.preVelocity.magnitude;
 			newVelocity = newVelocity.normalized;
-			newVelocity = newVelocity * denominator;
+			newVelocity = newVelocity * slowerSpeed;
 			other.GetComponent<Rigidbody2D>().velocity = newVelocity;
 			// Both are marked so the same contact is not merged again from the other side.
 			bubble.isMerged = true;
