@@ -122,7 +122,7 @@ public class Map : MonoBehaviour {
                 // TileG09 must exist under Floor for each lv.
                 Transform tile = mDirtyBGFloor[dirtIdx].FindChild(f);
 
-                for (int i = 1; i <= 6; ++i)
+                for (int i = 1; i <= column; ++i)
                 {
 					// 汚れ時刻を元に汚れ値を算出
 					//----------アルファ値反映----------
@@ -187,7 +187,7 @@ public class Map : MonoBehaviour {
 		if(mDirtyType == DirtyType.GET_RESET)
 		{
 			//タイマー初期化
-			mGetDirtyTimer[0] = mGetDirtyTimer[1] = 0f;
+			mGetDirtyTimer[BATTLE_DIRTY_ID] = mGetDirtyTimer[BOSS_BATTLE_DIRTY_ID] = 0f;
 			// Timers are zeroed before resetDirty so updateDart works on finite values; resetDirty
 			// also activates both backgrounds.
 			resetDirty();
@@ -211,22 +211,22 @@ public class Map : MonoBehaviour {
 					break;
 
 				case DirtyType.GET_DIRTY_BATTLE:
-					if(i == 0)
+					if(i == BATTLE_DIRTY_ID)
 					{
 						mGetDirtyTimer[i] = 0f;                      // start
 					}
-					if(i == 1)
+					if(i == BOSS_BATTLE_DIRTY_ID)
 					{
 						mGetDirtyTimer[i] = 0f;                      // start
 					}
 					break;
 				case DirtyType.GET_DIRTY_BOSS_BATTLE:
-					if(i == 0)
+					if(i == BATTLE_DIRTY_ID)
 					{
 
 						mGetDirtyTimer[i] = mGetDirtyInterval;                      // start
 					}
-					if(i == 1)
+					if(i == BOSS_BATTLE_DIRTY_ID)
 					{
 						mGetDirtyTimer[i] = 0f;						// start
 					}
@@ -246,16 +246,16 @@ public class Map : MonoBehaviour {
 		{
 			case DirtyType.GET_CLEAN:
 				//時刻パラメータが１つでも0より大きいなら終了ではない
-				if(mGetDirtyTimer[0] > 0f || mGetDirtyTimer[1]>0f){return false;}
+				if(mGetDirtyTimer[BATTLE_DIRTY_ID] > 0f || mGetDirtyTimer[BOSS_BATTLE_DIRTY_ID]>0f){return false;}
 				break;
 
 			case DirtyType.GET_DIRTY_BATTLE:
 				//時刻パラメータが上限に届いていない、または0より大きいなら終了していない
-				if(mGetDirtyTimer[0] < mGetDirtyInterval || mGetDirtyTimer[1]>0f){return false;}
+				if(mGetDirtyTimer[BATTLE_DIRTY_ID] < mGetDirtyInterval || mGetDirtyTimer[BOSS_BATTLE_DIRTY_ID]>0f){return false;}
 				break;
 			case DirtyType.GET_DIRTY_BOSS_BATTLE:
 				//時刻パラメータが0より大きい、または上限に届いていないなら終了していない
-				if(mGetDirtyTimer[0] > 0f || mGetDirtyTimer[1]<mGetDirtyInterval){return false;}
+				if(mGetDirtyTimer[BATTLE_DIRTY_ID] > 0f || mGetDirtyTimer[BOSS_BATTLE_DIRTY_ID]<mGetDirtyInterval){return false;}
 				break;
 		}
 
@@ -264,8 +264,8 @@ public class Map : MonoBehaviour {
 
 	void resetDirty()
 	{
-		updateDart(0,updateType.TO_RESET);
-		updateDart(1,updateType.TO_RESET);
+		updateDart(BATTLE_DIRTY_ID,updateType.TO_RESET);
+		updateDart(BOSS_BATTLE_DIRTY_ID,updateType.TO_RESET);
 	}
 
     private float[]         mGetDirtyTimer = new float[]{0f, 0f};
@@ -324,8 +324,8 @@ public class Map : MonoBehaviour {
 		{
 			case DirtyType.GET_CLEAN:
 				//２つ取得
-				updateDart(0,updateType.TO_CLEAN);
-				updateDart(1,updateType.TO_CLEAN);
+				updateDart(BATTLE_DIRTY_ID,updateType.TO_CLEAN);
+				updateDart(BOSS_BATTLE_DIRTY_ID,updateType.TO_CLEAN);
 
 				//GET_CLEANで綺麗になった場合
 				//終了アニメーションへ
@@ -333,12 +333,12 @@ public class Map : MonoBehaviour {
 				break;
 
 			case DirtyType.GET_DIRTY_BATTLE:
-				updateDart(0,updateType.TO_DIRTY);
-				updateDart(1,updateType.TO_CLEAN);
+				updateDart(BATTLE_DIRTY_ID,updateType.TO_DIRTY);
+				updateDart(BOSS_BATTLE_DIRTY_ID,updateType.TO_CLEAN);
 				break;
 			case DirtyType.GET_DIRTY_BOSS_BATTLE:
-				updateDart(0,updateType.TO_CLEAN);
-				updateDart(1,updateType.TO_DIRTY);
+				updateDart(BATTLE_DIRTY_ID,updateType.TO_CLEAN);
+				updateDart(BOSS_BATTLE_DIRTY_ID,updateType.TO_DIRTY);
 				break;
 
 
