@@ -33,9 +33,9 @@ namespace callevan {
 			// threshold.
 			List<int> mScoreList = SingletonMonoBehaviour<StageManager>.Instance.getScoreList(StageNum);
 			
-			soap.FindChild("GoldScoreNum").GetComponent<TextMesh>().text = mScoreList[0].ToString().PadLeft(Game.Instance.buildSettings.ScoreDigit, '0');
-			soap.FindChild("SilverScoreNum").GetComponent<TextMesh>().text = mScoreList[1].ToString().PadLeft(Game.Instance.buildSettings.ScoreDigit, '0');
-			soap.FindChild("BronzeScoreNum").GetComponent<TextMesh>().text = mScoreList[2].ToString().PadLeft(Game.Instance.buildSettings.ScoreDigit, '0');
+			soap.FindChild("GoldScoreNum").GetComponent<TextMesh>().text = mScoreList[StageManager.SCORE_GOLD_IDX].ToString().PadLeft(Game.Instance.buildSettings.ScoreDigit, '0');
+			soap.FindChild("SilverScoreNum").GetComponent<TextMesh>().text = mScoreList[StageManager.SCORE_SILVER_IDX].ToString().PadLeft(Game.Instance.buildSettings.ScoreDigit, '0');
+			soap.FindChild("BronzeScoreNum").GetComponent<TextMesh>().text = mScoreList[StageManager.SCORE_BRONZE_IDX].ToString().PadLeft(Game.Instance.buildSettings.ScoreDigit, '0');
 			
 			SpriteRenderer mHighScoreSpriteRenderer = mHighScoreNum.FindChild("HighScoreBubble").GetComponent<SpriteRenderer>();
 			mHighScoreSpriteRenderer.sprite = SingletonMonoBehaviour<StageManager>.Instance.getHighScoreMedalSprite(StageNum, mHighScore);
@@ -45,9 +45,9 @@ namespace callevan {
 			if(StageNum > 0) {
 				TitleStageSelectScene mScene = FindObjectOfType<TitleStageSelectScene>();
 				// Each medal counts separately, so a gold stage also adds to silver and bronze.
-				if(mHighScore >= mScoreList[0]) { mScene.addGoldStageNum(); }
-				if(mHighScore >= mScoreList[1]) { mScene.addSilverStageNum(); }
-				if(mHighScore >= mScoreList[2]) { mScene.addBronzeStageNum(); }
+				if(mHighScore >= mScoreList[StageManager.SCORE_GOLD_IDX]) { mScene.addGoldStageNum(); }
+				if(mHighScore >= mScoreList[StageManager.SCORE_SILVER_IDX]) { mScene.addSilverStageNum(); }
+				if(mHighScore >= mScoreList[StageManager.SCORE_BRONZE_IDX]) { mScene.addBronzeStageNum(); }
 			}
 			
 			mTitleStageSelectScene = FindObjectOfType<TitleStageSelectScene>();
