@@ -305,14 +305,14 @@ namespace callevan
 		public void makeBoss()
 		{
 			for(int i = 0;i < mStageList[mLevel].Boss.Count;i++) {
-				StageSettings.BossInfo logs = mStageList[mLevel].Boss[i];
+				StageSettings.BossInfo bossInfo = mStageList[mLevel].Boss[i];
 				
 				Boss.InitInfo info = new Boss.InitInfo();
 				info.No = i;
 				info.Settings = mBossSettings;
-				info.Param = logs.Boss.GetComponent<BossSpawnInfo>().SpawnParams;
-				info.Spawner = logs.Boss.transform;
-				info.Waves = logs.Waves;
+				info.Param = bossInfo.Boss.GetComponent<BossSpawnInfo>().SpawnParams;
+				info.Spawner = bossInfo.Boss.transform;
+				info.Waves = bossInfo.Waves;
 
 				Boss boss = null;
 				switch(info.Param.Type) {
