@@ -125,7 +125,7 @@ namespace callevan
 			// ステージ開放
 			if(GUI.Button(new Rect((Screen.width) - 300, 0, 100, 60), "Open Stage"))
 			{
-				SaveDataManager.saveData(":opened_stage",(SingletonMonoBehaviour<StageManager>.Instance.getStageNumberSum() - 1));
+				SaveDataManager.saveData(TitleStageSelectScene.mOpenStageSaveKey,(SingletonMonoBehaviour<StageManager>.Instance.getStageNumberSum() - 1));
 			}
 			// 敵も味方も一掃
 			if(GUI.Button(new Rect(0 , Screen.height - 60 , 100, 60), "Kill All"))

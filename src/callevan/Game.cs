@@ -32,8 +32,8 @@ public class Game : SingletonMonoBehaviour<Game>
         requestScene(SceneType.GAME);
 
         // セーブデータを読んでboolを取得
-        IMonoSingleton<SoundManager>.instance.sound.GetSoundGroup("BGM").Mute = SaveDataManager.getData(":bgm_onoff", 0) > 0;
-        IMonoSingleton<SoundManager>.instance.sound.GetSoundGroup("SE").Mute = SaveDataManager.getData(":se_onoff", 0) > 0;
+        IMonoSingleton<SoundManager>.instance.sound.GetSoundGroup("BGM").Mute = SaveDataManager.getData(TitleButtons.mBGMStatSaveKey, 0) > 0;
+        IMonoSingleton<SoundManager>.instance.sound.GetSoundGroup("SE").Mute = SaveDataManager.getData(TitleButtons.mSEStatSaveKey, 0) > 0;
     }
     
     private void Update()

@@ -30,9 +30,9 @@ namespace callevan
 
 
 				// The highest unlocked stage defaults to 1 and only ever grows, to level + 1.
-				int lastOpenedStage = SaveDataManager.getData (":opened_stage", 1);
+				int lastOpenedStage = SaveDataManager.getData (TitleStageSelectScene.mOpenStageSaveKey, TitleStageSelectScene.mFirstStage);
 				if (StageManager.Instance.level + 1 > lastOpenedStage) {
-					SaveDataManager.saveData (":opened_stage", StageManager.Instance.level + 1);
+					SaveDataManager.saveData (TitleStageSelectScene.mOpenStageSaveKey, StageManager.Instance.level + 1);
 				}
 
 				SoundManager.instance.sound.PlayByOrder ("j_clear_soap", Vector3.zero);

@@ -31,7 +31,7 @@ namespace callevan
             mScreen = transform.FindChild("Objects").FindChild("TitleRankingScreen(Clone)").FindChild("Ranking_window").gameObject;
             // The opened stage is capped at the stage count minus one, matching the cap used by
             // stage select.
-            mOpenedStage = Mathf.Min(SaveDataManager.getData(":opened_stage", 1), StageManager.Instance.getStageNumberSum() - 1);
+            mOpenedStage = Mathf.Min(SaveDataManager.getData(TitleStageSelectScene.mOpenStageSaveKey, TitleStageSelectScene.mFirstStage), StageManager.Instance.getStageNumberSum() - 1);
 
             // Adding 0 applies the wrap and fills the cells for the starting stage.
             addSelectedStage(0);
