@@ -106,34 +106,34 @@ namespace callevan
                 if (Input.GetTouch(i).phase == TouchPhase.Began) {
 					// 開始位置を塗り替える
 					int fingerIndexBegan = Input.GetTouch(i).fingerId;
-					mDownPos[fingerIndexBegan, 0] = Input.GetTouch(i).position;
-					mCurrentPos[fingerIndexBegan, 0] = Input.GetTouch(i).position;
+					mDownPos[fingerIndexBegan, CURRENT_FRAME_IDX] = Input.GetTouch(i).position;
+					mCurrentPos[fingerIndexBegan, CURRENT_FRAME_IDX] = Input.GetTouch(i).position;
 					// フィンガーIDに対してどういうフェーズだったかを登録
-					mIsTouchStart[fingerIndexBegan, 0] = true;
-					mIsTouch[fingerIndexBegan, 0] = true;
-					mIsTouchEnd[fingerIndexBegan, 0] = false;
+					mIsTouchStart[fingerIndexBegan, CURRENT_FRAME_IDX] = true;
+					mIsTouch[fingerIndexBegan, CURRENT_FRAME_IDX] = true;
+					mIsTouchEnd[fingerIndexBegan, CURRENT_FRAME_IDX] = false;
 
 					Debug.Log("touch down" + Time.frameCount);
 				}
 				if (Input.GetTouch(i).phase == TouchPhase.Moved || Input.GetTouch(i).phase== TouchPhase.Stationary) {
 					int fingerIndexMoved = Input.GetTouch(i).fingerId;
-					mIsTouchStart[fingerIndexMoved, 0] = false;
-					mIsTouch[fingerIndexMoved, 0] = true;
-					mIsTouchEnd[fingerIndexMoved, 0] = false;
+					mIsTouchStart[fingerIndexMoved, CURRENT_FRAME_IDX] = false;
+					mIsTouch[fingerIndexMoved, CURRENT_FRAME_IDX] = true;
+					mIsTouchEnd[fingerIndexMoved, CURRENT_FRAME_IDX] = false;
 
-					mDownPos[fingerIndexMoved, 0] = mDownPos[fingerIndexMoved, 1];
-					mCurrentPos[fingerIndexMoved , 0] = Input.GetTouch(i).position;
-					mCurrnetDir[fingerIndexMoved, 0] = mCurrentPos[fingerIndexMoved, 0] - mCurrentPos[fingerIndexMoved, 1];
+					mDownPos[fingerIndexMoved, CURRENT_FRAME_IDX] = mDownPos[fingerIndexMoved, CURRENT_FRAME_IDX + 1];
+					mCurrentPos[fingerIndexMoved , CURRENT_FRAME_IDX] = Input.GetTouch(i).position;
+					mCurrnetDir[fingerIndexMoved, CURRENT_FRAME_IDX] = mCurrentPos[fingerIndexMoved, CURRENT_FRAME_IDX] - mCurrentPos[fingerIndexMoved, CURRENT_FRAME_IDX + 1];
 				}
     			if (Input.GetTouch(i).phase == TouchPhase.Ended || Input.GetTouch(i).phase == TouchPhase.Canceled) {
 					// フィンガーIDに対してどういうフェーズだったかを登録
 					int fingerIndexEnded = Input.GetTouch(i).fingerId;
-					mDownPos[fingerIndexEnded, 0] = mDownPos[fingerIndexEnded, 1];
-					mCurrentPos[fingerIndexEnded, 0] = Input.GetTouch(i).position;
-					mCurrnetDir[fingerIndexEnded, 0] = mCurrentPos[fingerIndexEnded, 0] - mCurrentPos[fingerIndexEnded, 1];
-					mIsTouchStart[fingerIndexEnded, 0] = false;
-					mIsTouch[fingerIndexEnded, 0] = false;
-					mIsTouchEnd[fingerIndexEnded, 0] = true;
+					mDownPos[fingerIndexEnded, CURRENT_FRAME_IDX] = mDownPos[fingerIndexEnded, CURRENT_FRAME_IDX + 1];
+					mCurrentPos[fingerIndexEnded, CURRENT_FRAME_IDX] = Input.GetTouch(i).position;
+					mCurrnetDir[fingerIndexEnded, CURRENT_FRAME_IDX] = mCurrentPos[fingerIndexEnded, CURRENT_FRAME_IDX] - mCurrentPos[fingerIndexEnded, CURRENT_FRAME_IDX + 1];
+					mIsTouchStart[fingerIndexEnded, CURRENT_FRAME_IDX] = false;
+					mIsTouch[fingerIndexEnded, CURRENT_FRAME_IDX] = false;
+					mIsTouchEnd[fingerIndexEnded, CURRENT_FRAME_IDX] = true;
 
 					Debug.Log("touch up " + Time.frameCount);
 				}
