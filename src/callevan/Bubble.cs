@@ -173,9 +173,9 @@ namespace callevan
           IMonoSingleton<SoundManager>.instance.sound.PlayByOrder("fx_water_bubble_join_my_b_01", transform.position);
 
           // ひたすら重い処理
-          (Instantiate(Resources.Load("callevan/Prefabs/Characters/Bubbles/BubbleLv05Halo") as GameObject) as GameObject).transform.parent = transform;
-          (Instantiate(Resources.Load("callevan/Prefabs/Characters/Bubbles/BubbleLv05WingLeft") as GameObject) as GameObject).transform.parent = transform;
-          (Instantiate(Resources.Load("callevan/Prefabs/Characters/Bubbles/BubbleLv05WingRight") as GameObject) as GameObject).transform.parent = transform;
+          (Instantiate(Resources.Load("callevan/Prefabs/Characters/Bubbles/BubbleLv05Halo")) as GameObject).transform.parent = transform;
+          (Instantiate(Resources.Load("callevan/Prefabs/Characters/Bubbles/BubbleLv05WingLeft")) as GameObject).transform.parent = transform;
+          (Instantiate(Resources.Load("callevan/Prefabs/Characters/Bubbles/BubbleLv05WingRight")) as GameObject).transform.parent = transform;
           // Resets the renderer angle so the attached halo and wings line up.
           GetComponent<BubbleRenderer>().setAngle(0);
           break;

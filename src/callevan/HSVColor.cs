@@ -62,7 +62,7 @@ namespace callevan
 
 			// Hi picks the 60° sector, 0..5; with h below 360 the default case is sector 5.
 			int Hi = (int)this.h / 60;
-			float f = (float)this.h / 60f - Hi;
+			float f = this.h / 60f - Hi;
 
 			float p = (this.v * (1f - (this.s / HSVColor.byteMax))) / HSVColor.byteMax;
 			float q = (this.v * (1f - ((this.s / HSVColor.byteMax) * f))) / HSVColor.byteMax;
@@ -70,22 +70,22 @@ namespace callevan
 
 			switch(Hi) {
 			case 0:
-				col.r = (float)this.v / HSVColor.byteMax; col.g = t; col.b = p;
+				col.r = this.v / HSVColor.byteMax; col.g = t; col.b = p;
 				break;
 			case 1:
-				col.r = q; col.g = (float)this.v / HSVColor.byteMax; col.b = p;
+				col.r = q; col.g = this.v / HSVColor.byteMax; col.b = p;
 				break;
 			case 2:
-				col.r = p; col.g = (float)this.v / HSVColor.byteMax; col.b = t;
+				col.r = p; col.g = this.v / HSVColor.byteMax; col.b = t;
 				break;
 			case 3:
-				col.r = p; col.g = q; col.b = (float)this.v / HSVColor.byteMax;
+				col.r = p; col.g = q; col.b = this.v / HSVColor.byteMax;
 				break;
 			case 4:
-				col.r = t; col.g = p; col.b = (float)this.v / HSVColor.byteMax;
+				col.r = t; col.g = p; col.b = this.v / HSVColor.byteMax;
 				break;
 			default:
-				col.r = (float)this.v / HSVColor.byteMax; col.g = p; col.b = q;
+				col.r = this.v / HSVColor.byteMax; col.g = p; col.b = q;
 				break;
 			}
 

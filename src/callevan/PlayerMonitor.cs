@@ -57,10 +57,9 @@ namespace callevan
 			}
 			//当たった対象を探す
 			Ray ray = Camera.main.ScreenPointToRay (InputManager.Instance.getPos () );
-			RaycastHit2D hit = new RaycastHit2D ();
 			float distance = 100f;
 			// Only colliders on the Soap layer within 100 units of the ray are hit.
-			hit = Physics2D.GetRayIntersection (ray, distance, mSoapLayerMask);
+			RaycastHit2D hit = Physics2D.GetRayIntersection (ray, distance, mSoapLayerMask);
 			//当たった人がいない
 			if (hit.transform == null) {
 				if (mLastTouchedTower != null) {

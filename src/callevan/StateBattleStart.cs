@@ -26,7 +26,7 @@ namespace callevan
 			TextMesh mesh = mStageText.transform.FindChild ( "StageTextBody" ).FindChild ( "StageTextNumber" ).GetComponent<TextMesh> (); 
 			int length = 2;
 			// The level is padded to two digits, e.g. level 3 shows "03".
-			mesh.GetComponent<TextMesh> ().text = StageManager.Instance.level.ToString ().PadLeft ( length, '0');
+			mesh.text = StageManager.Instance.level.ToString ().PadLeft ( length, '0');
 		}
 
 		public override StateBase Exe()

@@ -34,8 +34,7 @@ namespace callevan
             // advance.
             if (isEndAnimation(mClearText.GetComponent<Animator>()))
             {
-                StateResult result = new StateResult();
-                return changeNextState(result);
+                return changeNextState(new StateResult());
             }
             return mNextState;
         }
