@@ -12,7 +12,6 @@ public static class GameHost
 {
 	public const string GameSceneName = "submit_Launchar_tate";
 	const string LogoSceneName = "Logo";
-	const string StageMusic = "m01_stage_soap_intro_loop_sus";
 	const int ClipFrequency = 44100;
 
 	/// <summary>The Resources folder: the one above the program that holds the project's layer settings.</summary>
@@ -99,7 +98,7 @@ public static class GameHost
 			source.loop = loop;
 			source.clip = new AudioClip { name = clipName, length = loop ? 60f : 1f, frequency = ClipFrequency };
 			var player = go.AddComponent<callevan.SoundPlayer>();
-			if (clipName != StageMusic) { player.RewindDataList = new callevan.SoundPlayer.RewindData[0]; continue; }
+			if (clipName != callevan.BGM.BATTLE) { player.RewindDataList = new callevan.SoundPlayer.RewindData[0]; continue; }
 			player.RewindDataList = new[]
 			{
 				new callevan.SoundPlayer.RewindData { Sample_From = 20 * ClipFrequency, Sample_To = 0 },
