@@ -446,11 +446,11 @@ public class BubbleRenderer : MonoBehaviour {
 
 		for(int i = 1; i <= mVerticesNum; ++i){
 			Vector3  pos = mIsPushed[i] ? mPushedVertices[i] : mVertices[i];
-			float cross = Vector3.Dot(otherPos , pos);
-			if( cross <= 0 ){
+			float dot = Vector3.Dot(otherPos , pos);
+			if( dot <= 0 ){
 				continue;
 			}
-			float cos = cross/(otherPos.magnitude * pos.magnitude);
+			float cos = dot/(otherPos.magnitude * pos.magnitude);
 			// Projection of the vertex onto the contact direction; only vertices that reach past
 			// the contact point get flattened.
 			Vector3 push = cos * pos.magnitude * otherPos.normalized;

@@ -110,9 +110,9 @@ public class EnemySpawnInfo : MonoBehaviour
     {
         // Angle rotates straight down about the Z axis. The line is 10 units long to show the
         // heading.
-        Vector3 angle = Quaternion.AngleAxis(this.SpawnParams.Angle, Vector3.forward) * 
+        Vector3 heading = Quaternion.AngleAxis(this.SpawnParams.Angle, Vector3.forward) * 
             Vector3.down * 10;
-        Gizmos.DrawLine(this.transform.position, this.transform.position + angle);
+        Gizmos.DrawLine(this.transform.position, this.transform.position + heading);
     }
 
     private void drawGizmosOfEnemyMoveSway()

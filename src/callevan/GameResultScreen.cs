@@ -15,7 +15,7 @@ public class GameResultScreen : MonoBehaviour
 	TextMesh				mScoreTextMesh ;
 	TextMesh 				mBonusTextMesh;
 	TextMesh				mTotalScoreTextMesh ;
-	SpriteRenderer			mTotalScoreStringTextMesh ;
+	SpriteRenderer			mTotalScoreStringSprite ;
 	SpriteRenderer			mMedalSprite ;
 	GameObject				mTwitterIcon ;
 	int 					mEnemyScore;
@@ -68,10 +68,10 @@ public class GameResultScreen : MonoBehaviour
 			SingletonMonoBehaviour<SaveDataManager>.Instance.addLocalRanking( "DefName", SingletonMonoBehaviour<StageManager>.Instance.level, mFinalScore ) ;
 		}
 
-		mTotalScoreStringTextMesh = mResultWindow.FindChild("Text_TotalScore").GetComponent<SpriteRenderer>() ;
+		mTotalScoreStringSprite = mResultWindow.FindChild("Text_TotalScore").GetComponent<SpriteRenderer>() ;
 		mMedalSprite = mResultWindow.FindChild("Medal").GetComponent<SpriteRenderer>() ;
 		// Total and medal stay hidden until endCountUp shows them.
-		mTotalScoreStringTextMesh.renderer.enabled = false ;
+		mTotalScoreStringSprite.renderer.enabled = false ;
 		mTotalScoreTextMesh.renderer.enabled = false ;
 		mMedalSprite.renderer.enabled = false ;
 
@@ -158,7 +158,7 @@ public class GameResultScreen : MonoBehaviour
 
 		mResultWindow.GetComponent<CircleCollider2D>().enabled = false;
 		mTotalScoreTextMesh.renderer.enabled = true;
-		mTotalScoreStringTextMesh.renderer.enabled = true;
+		mTotalScoreStringSprite.renderer.enabled = true;
 
 		if( ! FindObjectOfType<GameResultScene>().isGameOver )
 		{

@@ -117,10 +117,10 @@ public class Map : MonoBehaviour {
             {
 
 				//汚れ範囲をループして各汚れ背景テクスチャを透過させる
-                string f = "TileG0" + lv.ToString();
+                string rowName = "TileG0" + lv.ToString();
                 // Tile rows are looked up by name each frame; a row object named TileG01 to
                 // TileG09 must exist under Floor for each lv.
-                Transform tile = mDirtyBGFloor[dirtIdx].FindChild(f);
+                Transform tile = mDirtyBGFloor[dirtIdx].FindChild(rowName);
 
                 for (int i = 1; i <= column; ++i)
                 {
@@ -154,20 +154,20 @@ public class Map : MonoBehaviour {
         SpriteRenderer dirt = tile.FindChild(searchName_).GetComponent<SpriteRenderer>();
 
 		//タイルの表示具合をパラメータで調整
-		float g = 0.0f;
+		float alpha = 0.0f;
 		// Each tile's alpha trails the shared timer by 0.2 per row (tileIdx-1) and by its distance
 		// from the middle column, so dirt spreads row by row and outward from the centre. With
 		// column 6 the centre is 3.5: i=1 or 6 gives floor(2.5)=2, i=3 or 4 gives floor(0.5)=0.
-		g = (1.0f+tileTimeDiffMax)*(mGetDirtyTimer[dirtIdx]*getDirtyTimeInv)
+		alpha = (1.0f+tileTimeDiffMax)*(mGetDirtyTimer[dirtIdx]*getDirtyTimeInv)
 			- GET_DIRTY_TIME_DIFF*(tileIdx-1 + Mathf.Floor(Mathf.Abs(searchNameIdx-((column>>1)+0.5f))));
 
 			// The upper bound is each tile's own Dirty.defaultAlpha, so a tile never gets more
 			// opaque than its prefab value.
-			g = Mathf.Clamp(g,0,dirt.GetComponent<Dirty>().defaultAlpha);
+			alpha = Mathf.Clamp(alpha,0,dirt.GetComponent<Dirty>().defaultAlpha);
 
 			//スプライトの見た目の透明度を変更
 			Color col = dirt.color;
-			col.a = g;
+			col.a = alpha;
 
 			if(type == updateType.TO_RESET)
 			{

@@ -289,9 +289,9 @@ public class Soap : MonoBehaviour
 		{
 			// Subtracting instead of zeroing keeps the excess for the next bubble.
 			mScratchedDistance -= mBubblePopSlideDistance;
-			Vector2 o = Camera.main.WorldToScreenPoint(this.transform.position);
+			Vector2 soapScreenPos = Camera.main.WorldToScreenPoint(this.transform.position);
 			// The bubble takes the finger's x but a fixed height relative to the soap.
-			Vector2 popPos = new Vector2(touchPos.x, o.y + SingletonMonoBehaviour<BubbleManager>.Instance.bubbleSettings.BubbleMng.BubblePopDeltaPosY);
+			Vector2 popPos = new Vector2(touchPos.x, soapScreenPos.y + SingletonMonoBehaviour<BubbleManager>.Instance.bubbleSettings.BubbleMng.BubblePopDeltaPosY);
 			SingletonMonoBehaviour<BubbleManager>.Instance.makeBubble(popPos);
 
 

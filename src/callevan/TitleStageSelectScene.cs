@@ -197,17 +197,17 @@ namespace callevan
 
             // Distance snaps to whole steps; a swipe to the left moves forward, for example -25
             // with a step of 12 gives +2.
-            int s = -Mathf.RoundToInt(mSwipeLength/mStepPos.x);
+            int swipeNum = -Mathf.RoundToInt(mSwipeLength/mStepPos.x);
 
             // A short, fast flick still moves one stage if its speed is at least 14 units per
             // second.
-            if (s == 0 && Mathf.Abs(mSwipeLength / (Time.time - mSwipeTimer)) >= kStageChangeSwipeSpeed)
+            if (swipeNum == 0 && Mathf.Abs(mSwipeLength / (Time.time - mSwipeTimer)) >= kStageChangeSwipeSpeed)
             {
-                s += (mSwipeLength < 0) ? 1 : -1;
+                swipeNum += (mSwipeLength < 0) ? 1 : -1;
             }
 
             int oldStage = mSelectedStage;
-            mSelectedStage += s;
+            mSelectedStage += swipeNum;
             // The flick result is clamped like button moves, and the sound only plays when the
             // stage really changed.
             mSelectedStage = Mathf.Clamp(mSelectedStage, mFirstStage, mOpenedStage);
