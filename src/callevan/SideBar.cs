@@ -9,8 +9,8 @@ namespace callevan {
 		void Update()
 		{
 			// Scroll offset wraps in 0..1, one full texture cycle every 10 seconds at speed 0.1.
-			float x = Mathf.Repeat( Time.time * mSpeed, 1.0f );
-			Vector2 offset = new Vector2( mOffsetX, x);
+			float scrollY = Mathf.Repeat( Time.time * mSpeed, 1.0f );
+			Vector2 offset = new Vector2( mOffsetX, scrollY);
 			// Writes to the shared material, so every renderer using it scrolls together.
 			renderer.sharedMaterial.SetTextureOffset ("_MainTex", offset);
 		}
